@@ -1,0 +1,906 @@
+using DortaRen;
+using Inunx;
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Amalon.Jalnotec
+{
+	/// <summary>
+	///     <para>操作数据表格，耶！</para>
+	/// </summary>
+	internal static class FunctionCatalog
+	{
+		#region A-DataTable 临时变量
+		/// <summary>
+		///     <para>返回一个数据表格</para>
+		/// </summary>
+		private static FunctionSpec spec = null;
+		#endregion
+
+
+		#region 总回调
+		/// <summary>
+		///     <para>显示或隐藏小数</para>
+		/// </summary>
+		private static void SetShowDecimals(bool x)
+		{
+			// Every spec passed through Finish or CreateFromSourceSpec gets this as its uo
+			// handler, so all of them write the same static Options.dj.
+			Options.dj = x;
+		}
+		#endregion
+
+
+
+		#region 最原始的数据表格：常见算式
+		public static FunctionBase CreateNumberParseSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876267), Strings.Lookup(-1857876288) };
+			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876235), titles);
+			spec.yu[0] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				Expression s2 = Expression.dd(s[0]);
+				string[,] result = new string[1, 2];
+				result[0, 0] = s2.jz();
+				result[0, 1] = s2.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialParseSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876458), Strings.Lookup(-1857876473) };
+			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876470), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				string[,] result = new string[1, 2];
+				result[0, 0] = o1.Describe();
+				result[0, 1] = o1.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialValueSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876395), Strings.Lookup(-1857876414) };
+			spec = new FunctionSpec(1, 1, 1, 0, Strings.Lookup(-1857876363), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				// Only the first character of s[1] is passed on, and an empty s[1] throws
+				// IndexOutOfRangeException when the delegate runs.
+				return o1.FormatSolution(s[1][0]);
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialRootSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876046), Strings.Lookup(-1857876414) };
+			spec = new FunctionSpec(1, 1, 1, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				return o1.FormatRoots(s[1][0]);
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialSumSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876051), Strings.Lookup(-1857876014), Strings.Lookup(-1857876025), Strings.Lookup(-1857875978) };
+			spec = new FunctionSpec(2, 2, 2, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				Equation o2 = Equation.Parse(s[1]);
+				return Equation.SolveSystem(s[2][0], s[3][0], o1, o2);
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialFactorSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876046), Strings.Lookup(-1857875995), Strings.Lookup(-1857875992), Strings.Lookup(-1857876205), Strings.Lookup(-1857876218) };
+			// titles lists the input column first and then one entry per result row: 1 + 4 = 5,
+			// matching the four rows built below.
+			spec = new FunctionSpec(1, 1, 4, 0, Strings.Lookup(-1857876169), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				Expression g1;
+				Expression g2;
+				Expression g3;
+				Expression g4;
+				o1.SplitTerms(s[1][0], out g1, out g2, out g3, out g4);
+				string[,] result = new string[4, 2];
+				result[0, 0] = g1.jz();
+				result[0, 1] = g1.ToString();
+				result[1, 0] = g2.jz();
+				result[1, 1] = g2.ToString();
+				result[2, 0] = g3.jz();
+				result[2, 1] = g3.ToString();
+				result[3, 0] = g4.jz();
+				result[3, 1] = g4.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateCurveSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876122), Strings.Lookup(-1857876841), Strings.Lookup(-1857876864), Strings.Lookup(-1857876801) };
+			// Here 2 inputs plus 2 result rows make the 4 titles. The delegate also reads s[2] and
+			// s[3], single characters beyond the two checked inputs.
+			spec = new FunctionSpec(2, -2, 1, 1, Strings.Lookup(-1857876818), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				// As with the other curve builders, only the first character of s[2] and s[3] is
+				// used, and an empty field throws IndexOutOfRangeException.
+				Curve c1 = Curve.ae(s[0], s[2][0], s[3][0], 0);
+				// a1 and a2 are read before c1.ae(...) runs, so row 1 keeps the text from before
+				// that call while row 0 is read after it.
+				string a1 = c1.ju();
+				string a2 = c1.ToString();
+				c1.ae(Expression.dd(s[1]));
+				string[,] result = new string[2, 2];
+				result[0, 0] = c1.ju();
+				result[0, 1] = c1.ToString();
+				result[1, 0] = a1;
+				result[1, 1] = a2;
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateCurveDerivativeSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876752), Strings.Lookup(-1857875992), Strings.Lookup(-1857876801) };
+			spec = new FunctionSpec(1, -2, 2, 1, Strings.Lookup(-1857876741), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Curve c1 = Curve.ae(s[0], s[1][0], s[2][0], 1);
+				Curve c2 = c1.jv();
+				Expression g1;
+				Expression g2;
+				c1.ae(out g1, out g2);
+				string[,] result = new string[3, 2];
+				result[0, 0] = g1.jz();
+				result[0, 1] = g1.ToString();
+				result[1, 0] = g2.jz();
+				result[1, 1] = g2.ToString();
+				result[2, 0] = c2.ju();
+				result[2, 1] = c2.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateCurveQuadSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876982), Strings.Lookup(-1857875995), Strings.Lookup(-1857875992), Strings.Lookup(-1857876205), Strings.Lookup(-1857876218), Strings.Lookup(-1857876801) };
+			spec = new FunctionSpec(1, -2, 4, 1, Strings.Lookup(-1857876935), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Curve c1 = Curve.ae(s[0], s[1][0], s[2][0], 2);
+				// Same order as in CreateCurveSpec: the last row keeps the text read before
+				// c1.ae(out …).
+				string a1 = c1.ju();
+				string a2 = c1.ToString();
+				Expression g1;
+				Expression g2;
+				Expression g3;
+				Expression g4;
+				c1.ae(out g1, out g2, out g3, out g4);
+				string[,] result = new string[5, 2];
+				result[0, 0] = g1.jz();
+				result[0, 1] = g1.ToString();
+				result[1, 0] = g2.jz();
+				result[1, 1] = g2.ToString();
+				result[2, 0] = g3.jz();
+				result[2, 1] = g3.ToString();
+				result[3, 0] = g4.jz();
+				result[3, 1] = g4.ToString();
+				result[4, 0] = a1;
+				result[4, 1] = a2;
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateConicIntersectionSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876884), Strings.Lookup(-1857876579), Strings.Lookup(-1857876594) };
+			spec = new FunctionSpec(2, -2, 1, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				// Both curves are built from the same two characters, read once from s[2] and
+				// s[3].
+				char ch1 = s[2][0];
+				char ch2 = s[3][0];
+				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.ae(s[1], ch1, ch2, 1);
+				Point j1 = Curve.ae(c1, c2);
+				string[,] result = new string[1, 2];
+				result[0, 0] = j1.dq();
+				result[0, 1] = j1.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateConicPairSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876982), Strings.Lookup(-1857876557), Strings.Lookup(-1857876574) };
+			spec = new FunctionSpec(2, -2, 2, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				char ch1 = s[2][0];
+				char ch2 = s[3][0];
+				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.ae(s[1], ch1, ch2, 2);
+				Point[] j1 = Curve.jw(c1, c2);
+				string[,] result = new string[2, 2];
+				// Both rows index j1 directly, so Curve.jw must return at least two points here.
+				result[0, 0] = j1[0].dq();
+				result[0, 1] = j1[0].ToString();
+				result[1, 0] = j1[1].dq();
+				result[1, 1] = j1[1].ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateConicPairAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876527), Strings.Lookup(-1857876557), Strings.Lookup(-1857876574) };
+			spec = new FunctionSpec(2, -2, 2, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				char ch1 = s[2][0];
+				char ch2 = s[3][0];
+				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.ae(s[1], ch1, ch2, 3);
+				Point[] j1 = Curve.jw(c1, c2);
+				string[,] result = new string[2, 2];
+				result[0, 0] = j1[0].dq();
+				result[0, 1] = j1[0].ToString();
+				result[1, 0] = j1[1].dq();
+				result[1, 1] = j1[1].ToString();
+				return result;
+			};
+			return Finish();
+		}
+		#endregion
+
+
+		#region B-DataTable 简易代数计算
+		public static FunctionBase CreatePolynomialParseAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876538), Strings.Lookup(-1857876495) };
+			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876506), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cv);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				string[,] result = new string[1, 2];
+				result[0, 0] = o1.Describe();
+				result[0, 1] = o1.ToString();
+				return result;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialValueAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876733), Strings.Lookup(-1857876414) };
+			spec = new FunctionSpec(1, 1, 1, 0, Strings.Lookup(-1857876678), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cv);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				return o1.FormatSolution(s[1][0]);
+			};
+			return Finish();
+		}
+		public static FunctionBase CreatePolynomialRootAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876639), Strings.Lookup(-1857876414) };
+			spec = new FunctionSpec(1, 1, 1, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cv);
+			spec.tt = delegate(string[] s)
+			{
+				Equation o1 = Equation.Parse(s[0]);
+				return o1.FormatRoots(s[1][0]);
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>海伦公式</para>
+		/// </summary>
+		public static FunctionBase CreateTriangleAreaSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877346), Strings.Lookup(-1857877361), Strings.Lookup(-1857877320), Strings.Lookup(-1857877335) };
+			spec = new FunctionSpec(3, 0, 1, 0, Strings.Lookup(-1857877286), titles);
+			for (int e = 0; e < 3; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.cx);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				Expression s1 = Expression.dd(s[0]);
+				Expression s2 = Expression.dd(s[1]);
+				Expression s3 = Expression.dd(s[2]);
+				Expression result = HeronArea(s1, s2, s3);
+				string[,] rr = new string[1, 2];
+				rr[0, 0] = result.jz();
+				rr[0, 1] = result.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateTriangleMedianSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877346), Strings.Lookup(-1857877361), Strings.Lookup(-1857877320), Strings.Lookup(-1857877479), Strings.Lookup(-1857877452), Strings.Lookup(-1857877465) };
+			spec = new FunctionSpec(3, 0, 3, 0, Strings.Lookup(-1857877286), titles);
+			for (int e = 0; e < 3; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.cx);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				Expression s1 = Expression.dd(s[0]);
+				Expression s2 = Expression.dd(s[1]);
+				Expression s3 = Expression.dd(s[2]);
+				Expression result = HeronArea(s1, s2, s3);
+				// kc(2L) is applied to result before ga and gb are taken from it with jx(), and
+				// dh(s3) comes only after both of those calls.
+				result.kc(2L);
+				Expression ga = result.jx();
+				ga.dh(s1);
+				Expression gb = result.jx();
+				gb.dh(s2);
+				result.dh(s3);
+				string[,] r = new string[3, 2];
+				r[0, 0] = ga.jz();
+				r[0, 1] = ga.ToString();
+				r[1, 0] = gb.jz();
+				r[1, 1] = gb.ToString();
+				r[2, 0] = result.jz();
+				r[2, 1] = result.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>求圆周长和圆面积</para>
+		/// </summary>
+		public static FunctionBase CreateCircleAreaSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877422), Strings.Lookup(-1857877427), Strings.Lookup(-1857877380) };
+			spec = new FunctionSpec(1, 0, 2, 0, Strings.Lookup(-1857877405), titles);
+			spec.yu[0] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				Expression f1 = Expression.dd(s[0]);
+				Expression pi = new Expression('π');
+				// For radius 3, result1 = 3·π·2 = 6π.
+				Expression result1 = f1 * pi * 2L;
+				Expression result2 = f1.kd(2L) * pi;
+				string rk1 = result1.jz();
+				string rk2 = result2.jz();
+				// Only the display column is rewritten, and column 1 keeps the unaltered
+				// ToString() text. The same replacement is made on both rows so they read alike.
+				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				string[,] rr = new string[2, 2];
+				rr[0, 0] = rk1;
+				rr[0, 1] = result1.ToString();
+				rr[1, 0] = rk2;
+				rr[1, 1] = result2.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>求综合代数式的值</para>
+		/// </summary>
+		public static FunctionBase CreateSumProductSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877076), Strings.Lookup(-1857877037), Strings.Lookup(-1857877054), Strings.Lookup(-1857877001) };
+			spec = new FunctionSpec(3, 0, 1, 0, null, titles);
+			for (int e = 0; e < 3; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.ct);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				Expression x = Expression.dd(s[0]);
+				Expression y = Expression.dd(s[1]);
+				Expression z = Expression.dd(s[2]);
+				z.df(2L);
+				Expression matrix = (x + y) * z;
+				string[,] rr = new string[1, 2];
+				rr[0, 0] = matrix.jz();
+				rr[0, 1] = matrix.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>两点之间的距离</para>
+		/// </summary>
+		public static FunctionBase CreatePointDistanceSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877018), Strings.Lookup(-1857877015), Strings.Lookup(-1857877220) };
+			spec = new FunctionSpec(2, 0, 1, 0, Strings.Lookup(-1857877245), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cw);
+			spec.yu[1] = new ValueInputRule(Operators.cw);
+			spec.tt = delegate(string[] s)
+			{
+				Point j1 = Point.dq(s[0]);
+				Point j2 = Point.dq(s[1]);
+				Expression result = Point.dq(j1, j2);
+				string[,] r = new string[1, 2];
+				r[0, 0] = result.jz();
+				r[0, 1] = result.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>三角形面积</para>
+		/// </summary>
+		public static FunctionBase CreateTriangleCrossSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877018), Strings.Lookup(-1857877015), Strings.Lookup(-1857877180), Strings.Lookup(-1857877169) };
+			spec = new FunctionSpec(3, 0, 1, 0, Strings.Lookup(-1857877245), titles);
+			for (int e = 0; e < 3; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.cw);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				Point j1 = Point.dq(s[0]);
+				Point j2 = Point.dq(s[1]);
+				Point j3 = Point.dq(s[2]);
+				// These six products expand the 3×3 determinant whose rows are (dn, dp, 1) for the
+				// three points, so swapping two points flips its sign. Points with (dn, dp) of (0,
+				// 0), (4, 0) and (0, 3) give 12 before the dd call.
+				Expression matrix = j1.dn * j2.dp + j1.dp * j3.dn + j2.dn * j3.dp - j3.dn * j2.dp - j1.dn * j3.dp - j1.dp * j2.dn;
+				matrix.dd(new Fraction(1L, 2L));
+				string rk1;
+				string rk2;
+				if (matrix.dg())
+				{
+					matrix.ka();
+					rk1 = matrix.jz();
+					rk2 = matrix.ToString();
+				}
+				else
+				{
+					rk1 = matrix.jz();
+					rk2 = matrix.ToString();
+					rk1 = Strings.Lookup(-1857878088) + rk1 + Strings.Lookup(-1857878088);
+					rk2 = Strings.Lookup(-1857878088) + rk2 + Strings.Lookup(-1857878088);
+				}
+				string[,] r = new string[1, 2];
+				r[0, 0] = rk1;
+				r[0, 1] = rk2;
+				return r;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateVectorSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877018), Strings.Lookup(-1857877015), Strings.Lookup(-1857877126) };
+			spec = new FunctionSpec(2, 0, 1, 0, Strings.Lookup(-1857877245), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cw);
+			spec.yu[1] = new ValueInputRule(Operators.cw);
+			spec.tt = delegate(string[] s)
+			{
+				Point p1 = Point.dq(s[0]);
+				Point p2 = Point.dq(s[1]);
+				p2.dn.kc(2L);
+				p2.dp.kc(2L);
+				Point result = new Point(p2.dn - p1.dn, p2.dp - p1.dp);
+				string[,] r = new string[1, 2];
+				r[0, 0] = result.dq();
+				r[0, 1] = result.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		/// <summary>
+		///     <para>求对称点</para>
+		/// </summary>
+		public static FunctionBase CreatePointReflectionSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877141), Strings.Lookup(-1857876799), Strings.Lookup(-1857877126) };
+			spec = new FunctionSpec(2, -2, 1, 0, Strings.Lookup(-1857877245), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cw);
+			spec.yu[1] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Point p = Point.dq(s[0]);
+				Curve c1 = Curve.ae(s[1], s[2][0], s[3][0], 1);
+				Expression k;
+				Expression b;
+				c1.ae(out k, out b);
+				// Both coordinates share the divisor k.kd(2L) + 1. With k = 1, b = 0, k.kd(2L)
+				// equal to 1 and p at (dn, dp) = (2, 0), x = 2·2/2 − 2 = 0 and y = 2·2/2 − 0 = 2,
+				// which is p mirrored in y = x.
+				Expression x = ((p.dn + k * p.dp - k * b) * 2L / (k.kd(2L) + 1L)) - p.dn;
+				Expression y = (k * p.dn + k.kd(2L) * p.dp + b) * 2L / (k.kd(2L) + 1L) - p.dp;
+				Point result = new Point(x, y);
+				string[,] r = new string[1, 2];
+				r[0, 0] = result.dq();
+				r[0, 1] = result.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateTextConcatSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877860), Strings.Lookup(-1857877887), Strings.Lookup(-1857877834) };
+			// Text specs are returned directly rather than through Finish, so they never touch the
+			// shared spec field and get no uo handler.
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
+			textSpec.af[0] = new TextInputRule(Operators.ct);
+			textSpec.af[1] = new TextInputRule(Operators.ct);
+			textSpec.bb = delegate(string[] s)
+			{
+				string r = MathUtil.Intersect(s[0], s[1]);
+				return new string[] { r };
+			};
+			return textSpec;
+		}
+		public static FunctionBase CreateTextAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877860), Strings.Lookup(-1857877887), Strings.Lookup(-1857877998) };
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
+			textSpec.af[0] = new TextInputRule(Operators.ct);
+			textSpec.af[1] = new TextInputRule(Operators.ct);
+			textSpec.bb = delegate(string[] s)
+			{
+				string r = MathUtil.Union(s[0], s[1]);
+				return new string[] { r };
+			};
+			return textSpec;
+		}
+		public static FunctionBase CreateTextAltSpec2()
+		{
+			string[] titles = { Strings.Lookup(-1857878011), Strings.Lookup(-1857878006), Strings.Lookup(-1857877953) };
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
+			textSpec.af[0] = new TextInputRule(Operators.ct);
+			textSpec.af[1] = new TextInputRule(Operators.ct);
+			textSpec.bb = delegate(string[] s)
+			{
+				string r = MathUtil.Subtract(s[0], s[1]);
+				return new string[] { r };
+			};
+			return textSpec;
+		}
+		public static FunctionBase CreateIntegerSumSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877982), Strings.Lookup(-1857877929), Strings.Lookup(-1857877948) };
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, null, titles);
+			textSpec.af[0] = new TextInputRule(Operators.cu);
+			textSpec.af[1] = new TextInputRule(Operators.cu);
+			textSpec.bb = delegate(string[] s)
+			{
+				// long.Parse throws FormatException for non-numeric text and OverflowException
+				// outside the long range, before MathUtil is reached.
+				long a1 = long.Parse(s[0]);
+				long a2 = long.Parse(s[1]);
+				long r = MathUtil.Lcm(a1, a2);
+				return new string[] { r.ToString() };
+			};
+			return textSpec;
+		}
+		public static FunctionBase CreateIntegerAltSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877982), Strings.Lookup(-1857877929), Strings.Lookup(-1857877899) };
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, null, titles);
+			textSpec.af[0] = new TextInputRule(Operators.cu);
+			textSpec.af[1] = new TextInputRule(Operators.cu);
+			textSpec.bb = delegate(string[] s)
+			{
+				long a1 = long.Parse(s[0]);
+				long a2 = long.Parse(s[1]);
+				long r = MathUtil.Gcd(a1, a2);
+				return new string[] { r.ToString() };
+			};
+			return textSpec;
+		}
+		/// <summary>
+		///     <para>等差数列（正解）</para>
+		/// </summary>
+		public static FunctionBase CreateArithmeticSeriesSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877914), Strings.Lookup(-1857877611), Strings.Lookup(-1857877580), Strings.Lookup(-1857877585) };
+			TextFunctionSpec textSpec = new TextFunctionSpec(3, 1, Strings.Lookup(-1857877550), titles);
+			for (int e = 0; e < 3; e++)
+			{
+				textSpec.af[e] = new TextInputRule(Operators.cu);
+			}
+			textSpec.bb = delegate(string[] s)
+			{
+				int r1 = int.Parse(s[0]);
+				int r2 = int.Parse(s[1]);
+				int r3 = int.Parse(s[2]);
+				// A count of zero or less has no terms, so it is rejected before the loop runs.
+				if (r3 <= 0)
+				{
+					throw new DomainException(Strings.Lookup(-1857878112));
+				}
+				int i;
+				int r4 = r1;
+				// Adds r2 exactly r3 − 1 times, so r4 ends as the r3-th term. The work grows
+				// linearly with the count.
+				for (i = 0; i < r3 - 1; i++)
+				{
+					r4 += r2;
+				}
+				// The loop above leaves r4 as the last term, r1 + (r3 − 1)·r2, so this is (first +
+				// last)·n / 2. With 1, 2 and 5 terms, r4 = 9 and r5 = (1 + 9)·5 / 2 = 25. The
+				// product is always even because n(2·first + (n − 1)·diff) has an even factor
+				// whether n is odd or even, so the integer division drops nothing.
+				int r5 = (r1 + r4) * r3 / 2;
+				return new string[] { r5.ToString() };
+			};
+			return textSpec;
+		}
+		/// <summary>
+		///     <para>能不能求余？</para>
+		/// </summary>
+		public static FunctionBase CreateCustomTextSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857877749), Strings.Lookup(-1857877702) };
+			var wie = Strings.Lookup(-1857877719);
+			TextFunctionSpec textSpec = new TextFunctionSpec(1, 1, wie, titles);
+			textSpec.af[0] = new TextInputRule(Operators.cu);
+			textSpec.bb = delegate(string[] s)
+			{
+				int a1 = int.Parse(s[0]);
+				int a2 = int.Parse(s[1]);
+				string head;
+				if (a2 < 0)
+				{
+					head = "负";
+				}
+				else
+				{
+					head = null;
+				}
+				// After this line the divisor's sign is carried only by head. Math.Abs throws
+				// OverflowException for int.MinValue.
+				a2 = Math.Abs(a2);
+				string rk;
+				int fen;
+				// Math.DivRem truncates toward zero, and the remainder takes the dividend's sign.
+				// 7 and −2 give head "负" and "3……1", while −7 and 2 give "-3……-1". A divisor of 0
+				// throws DivideByZeroException.
+				int yu = Math.DivRem(a1, a2, out fen);
+				if (fen != 0)
+				{
+					rk = yu.ToString() + "……" + fen.ToString();
+				}
+				else
+				{
+					rk = yu.ToString();
+				}
+				if (head != null)
+				{
+					rk = head + rk;
+				}
+				return new string[] { rk };
+			};
+			return textSpec;
+		}
+		#endregion
+
+
+		#region Z1-DataTable B-Advanced 综合数式计算
+		public static FunctionBase CreateReplaceSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876288), Strings.Lookup(-1857877684), Strings.Lookup(-1857877635) };
+			spec = new FunctionSpec(2, 3, 1, 0, Strings.Lookup(-1857877654), titles);
+			spec.yu[0] = new ValueInputRule(Operators.ct);
+			spec.yu[1] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				// The substitution is plain text: every occurrence of s[2] in s[0] is replaced,
+				// including inside longer names, and s[1] is placed between the two lookup strings
+				// before parsing. An empty s[2] makes String.Replace throw ArgumentException.
+				string expression = s[0].Replace(s[2], Strings.Lookup(-1857876315) + s[1] + Strings.Lookup(-1857876307));
+				Expression result = Expression.dd(expression);
+				string[,] r = new string[1, 2];
+				r[0, 0] = result.jz();
+				r[0, 1] = result.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateReplacePolynomialSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876473), Strings.Lookup(-1857877684), Strings.Lookup(-1857878361) };
+			spec = new FunctionSpec(2, 3, 1, 0, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.yu[1] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				// Same textual substitution as in CreateReplaceSpec, but the result is parsed as
+				// an Equation.
+				string expression = s[0].Replace(s[2], Strings.Lookup(-1857876315) + s[1] + Strings.Lookup(-1857876307));
+				Equation od = Equation.Parse(expression);
+				string[,] r = new string[1, 2];
+				r[0, 0] = od.Describe();
+				r[0, 1] = od.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateSumOfProductsSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857878318), Strings.Lookup(-1857878335), Strings.Lookup(-1857878288), Strings.Lookup(-1857878297) };
+			spec = new FunctionSpec(3, 0, 1, 0, null, titles);
+			for (int e = 0; e < 3; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.ct);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				Expression x = Expression.dd(s[0]);
+				Expression y = Expression.dd(s[1]);
+				Expression z = Expression.dd(s[2]);
+				// For plain numbers 1, 2 and 3 this is (2 + 3 + 6)·2 = 22.
+				Expression matrix = (x * y + x * z + y * z) * 2L;
+				string[,] rr = new string[1, 2];
+				rr[0, 0] = matrix.jz();
+				rr[0, 1] = matrix.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateCircleSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857878510), Strings.Lookup(-1857878527), Strings.Lookup(-1857878478) };
+			spec = new FunctionSpec(1, 0, 1, 1, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				Expression f1 = Expression.dd(s[0]);
+				Expression pi = new Expression('π');
+				Expression result1 = f1.kd(2L) * pi * 4L;
+				Expression result2 = f1.kd(3L) * pi * 4L / 3L;
+				string rk1 = result1.jz();
+				string rk2 = result2.jz();
+				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				string[,] rr = new string[2, 2];
+				rr[0, 0] = rk1;
+				rr[0, 1] = result1.ToString();
+				rr[1, 0] = rk2;
+				rr[1, 1] = result2.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		public static FunctionBase CreateCirclePairSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857878495), Strings.Lookup(-1857878446), Strings.Lookup(-1857878451), Strings.Lookup(-1857878408) };
+			spec = new FunctionSpec(2, 0, 1, 1, null, titles);
+			spec.yu[0] = new ValueInputRule(Operators.ct);
+			spec.yu[1] = new ValueInputRule(Operators.ct);
+			spec.tt = delegate(string[] s)
+			{
+				Expression f1 = Expression.dd(s[0]);
+				Expression.dd(s[1]);
+				Expression pi = new Expression('π');
+				Expression result1 = f1 * pi * 2L;
+				Expression result2 = f1.kd(2L) * pi;
+				Expression result3 = result1 * f1 + result2;
+				Expression result4 = result2 * f1;
+				string rk1 = result3.jz();
+				string rk2 = result4.jz();
+				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				string[,] rr = new string[2, 2];
+				rr[0, 0] = rk1;
+				rr[0, 1] = result3.ToString();
+				rr[1, 0] = rk2;
+				rr[1, 1] = result4.ToString();
+				return rr;
+			};
+			return Finish();
+		}
+		#endregion
+
+
+		#region W-DataTable R-Rational 数与式的运算
+		public static FunctionBase CreateDerivativeSpec()
+		{
+			string[] titles = { Strings.Lookup(-1857876473), Strings.Lookup(-1857876473) };
+			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857878423), titles);
+			spec.yu[0] = new ValueInputRule(Operators.cu);
+			spec.tt = delegate(string[] s)
+			{
+				Equation od = Equation.Parse(s[0]);
+				od.Operand.jy();
+				string[,] r = new string[1, 2];
+				r[0, 0] = od.Describe();
+				r[0, 1] = od.ToString();
+				return r;
+			};
+			return Finish();
+		}
+		#endregion
+
+
+		public static FunctionSpec CreateFromSourceSpec(Exenasin.InputSource xe)
+		{
+			// This builder also writes the shared spec field, but it sets uo itself and returns
+			// spec without Finish.
+			spec = new FunctionSpec(xe.kt, xe.qp, xe.CS, xe.PS);
+			for (int e = 0; e < xe.kt; e++)
+			{
+				spec.yu[e] = new ValueInputRule(Operators.ct);
+			}
+			spec.tt = delegate(string[] s)
+			{
+				// Only the first xe.kt strings are parsed, one per input rule set above. With
+				// xe.kt of 0 the delegate passes an empty array to xe.rb.
+				Expression[] gs = new Expression[xe.kt];
+				for (int i = 0; i < gs.Length; i++)
+				{
+					gs[i] = Expression.dd(s[i]);
+				}
+				Expression result = xe.rb(gs);
+				string[,] r = new string[1, 2];
+				r[0, 0] = result.jz();
+				r[0, 1] = result.ToString();
+				return r;
+			};
+			spec.uo = new BoolHandler(SetShowDecimals);
+			return spec;
+		}
+
+
+		#region 返回数据表格
+		/// <summary>
+		///     <para>返回数据表格</para>
+		/// </summary>
+		private static FunctionBase Finish()
+		{
+			// Every FunctionSpec builder stores into the shared static spec field and ends here,
+			// so Finish returns whatever spec holds at that moment. A builder must assign spec
+			// before calling Finish, and no other builder may run in between.
+			spec.uo = new BoolHandler(SetShowDecimals);
+			return spec;
+		}
+		#endregion
+
+
+		/// <summary>
+		///     <para>海伦公式</para>
+		/// </summary>
+		private static Expression HeronArea(Expression s1, Expression s2, Expression s3)
+		{
+			// For sides 3, 4 and 5, s = 6 and the product below is 6·3·2·1 = 36. Heron's formula
+			// takes its square root, 6.
+			Expression s = (s1 + s2 + s3) / 2L;
+			Expression result = s * (s - s1) * (s - s2) * (s - s3);
+			result = result.dg(2L);
+			return result;
+		}
+	}
+}
