@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -7,6 +6,11 @@ using DortaRen;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+// Inside the namespace, so that Point is System.Drawing's and not Jalnotec's.
+using System.Drawing;
 
 public class DortaRenTests
 {
@@ -146,4 +150,5 @@ public class DortaRenTests
       Assert.Equal(5, box.SelectionLength);
     }
   }
+}
 }

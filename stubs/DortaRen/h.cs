@@ -15,7 +15,7 @@ namespace DortaRen
   /// </summary>
   internal static class h
   {
-    internal static Image al() { return Blank(Color.SteelBlue); }
+    internal static Image al() { return Blank(Color.DodgerBlue); }
     internal static Image am() { return Blank(Color.SeaGreen); }
     internal static Image an() { return Blank(Color.Navy); }
     internal static Image ao() { return Blank(Color.DarkGreen); }

@@ -481,7 +481,7 @@ namespace Amalon.Jalnotec
 				string rk2;
 				if (matrix.dg())
 				{
-					matrix.ka();
+					if (matrix.cy.ew < 0L) matrix.ka();
 					rk1 = matrix.jz();
 					rk2 = matrix.ToString();
 				}
@@ -664,10 +664,11 @@ namespace Amalon.Jalnotec
 		/// </summary>
 		public static FunctionBase CreateCustomTextSpec()
 		{
-			string[] titles = { Strings.Lookup(-1857877749), Strings.Lookup(-1857877702) };
+			string[] titles = { Strings.Lookup(-1857877749), "除数", Strings.Lookup(-1857877702) };
 			var wie = Strings.Lookup(-1857877719);
-			TextFunctionSpec textSpec = new TextFunctionSpec(1, 1, wie, titles);
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, wie, titles);
 			textSpec.af[0] = new TextInputRule(Operators.cu);
+			textSpec.af[1] = new TextInputRule(Operators.cu);
 			textSpec.bb = delegate(string[] s)
 			{
 				int a1 = int.Parse(s[0]);
@@ -804,12 +805,12 @@ namespace Amalon.Jalnotec
 			spec.tt = delegate(string[] s)
 			{
 				Expression f1 = Expression.dd(s[0]);
-				Expression.dd(s[1]);
+				Expression f2 = Expression.dd(s[1]);
 				Expression pi = new Expression('π');
 				Expression result1 = f1 * pi * 2L;
 				Expression result2 = f1.kd(2L) * pi;
-				Expression result3 = result1 * f1 + result2;
-				Expression result4 = result2 * f1;
+				Expression result3 = result1 * f2 + result2;
+				Expression result4 = result2 * f2;
 				string rk1 = result3.jz();
 				string rk2 = result4.jz();
 				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));

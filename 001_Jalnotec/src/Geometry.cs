@@ -1,0 +1,164 @@
+using System;
+
+/// <summary>
+/// A point (dn, dp) of the plane.
+/// </summary>
+internal sealed class Point
+{
+    internal Expression dn;
+    internal Expression dp;
+
+    internal Point(Expression x, Expression y)
+    {
+        dn = x;
+        dp = y;
+    }
+
+    /// <summary>
+    /// Reads "(x,y)"; the comma that splits it is the one outside any inner bracket.
+    /// </summary>
+    internal static Point dq(string text)
+    {
+        string t = text.Trim();
+        int depth = 0, comma = -1;
+        for (int i = 0; i < t.Length; i++)
+        {
+            if (t[i] == '(') depth++;
+            else if (t[i] == ')') depth--;
+            else if (t[i] == ',' && depth == 1 && comma < 0) comma = i;
+        }
+        if (comma < 0 || t[0] != '(' || t[t.Length - 1] != ')')
+            throw new DomainException("点要写成(x,y)", text);
+        return new Point(Expression.dd(t.Substring(1, comma - 1)), Expression.dd(t.Substring(comma + 1, t.Length - comma - 2)));
+    }
+
+    /// <summary>
+    /// The distance between two points.
+    /// </summary>
+    internal static Expression dq(Point a, Point b)
+    {
+        return ((a.dn - b.dn).kd(2L) + (a.dp - b.dp).kd(2L)).dg(2L);
+    }
+
+    internal string dq()
+    {
+        return "(" + dn.jz() + "," + dp.jz() + ")";
+    }
+
+    public override string ToString()
+    {
+        return "(" + dn + "," + dp + ")";
+    }
+}
+
+/// <summary>
+/// A curve in the letters x and y, given as y = f(x): aa is its "= 0" side, y - f(x), or x·y - k
+/// for y = k/x so that it stays a polynomial.
+/// </summary>
+internal sealed class Curve
+{
+    internal Expression aa;
+    private Expression function;
+    private char x;
+    private char y;
+
+    private Curve() { }
+
+    /// <summary>
+    /// Parses text with Equation.Parse. kind 0 is any function y = f(x), 1 a line y = kx + b,
+    /// 2 a parabola y = ax² + bx + c and 3 y = k/x; another shape throws DomainException.
+    /// </summary>
+    internal static Curve ae(string text, char x, char y, int kind)
+    {
+        Equation equation = Equation.Parse(text);
+        equation.Operand.jy();
+        Expression coefficient, rest;
+        Equation.RemoveVariable(equation.Operand, y, out coefficient, out rest);
+        if (coefficient.cy.ew == 0L) throw new DomainException("不是" + y + "关于" + x + "的函数", text);
+        Curve curve = new Curve() { x = x, y = y, function = rest.ka() / coefficient };
+        curve.aa = new Expression(y) - curve.function;
+        if (kind == 1 || kind == 2)
+        {
+            Expression a, b, c, d;
+            Equation.SplitByVariable(curve.function.jx(), x, out a, out b, out c, out d);
+            if ((a.cy.ew == 0L) != (kind == 1)) throw new DomainException(kind == 1 ? "不是直线" : "不是抛物线", text);
+        }
+        else if (kind == 3)
+        {
+            Expression k = curve.function * new Expression(x);
+            if (k.cy.ew == 0L || k.ToString().IndexOf(x) >= 0) throw new DomainException("不是反比例函数", text);
+            curve.aa = curve.aa * new Expression(x);
+        }
+        else if (kind != 0) throw new DomainException("不认识的曲线", text);
+        return curve;
+    }
+
+    /// <summary>
+    /// Puts x0 in for x, in place: the function becomes its value there.
+    /// </summary>
+    internal void ae(Expression x0)
+    {
+        function.dd(x, x0);
+        aa.dd(x, x0);
+    }
+
+    /// <summary>
+    /// The slope and intercept of a line, as SplitByVariable gives them.
+    /// </summary>
+    internal void ae(out Expression k, out Expression b)
+    {
+        Expression a, d;
+        Equation.SplitByVariable(function.jx(), x, out a, out k, out b, out d);
+    }
+
+    /// <summary>
+    /// a, b, c and the discriminant of a parabola, as SplitByVariable gives them.
+    /// </summary>
+    internal void ae(out Expression a, out Expression b, out Expression c, out Expression d)
+    {
+        Equation.SplitByVariable(function.jx(), x, out a, out b, out c, out d);
+    }
+
+    /// <summary>
+    /// Where two lines meet.
+    /// </summary>
+    internal static Point ae(Curve first, Curve second)
+    {
+        Equation meeting = new Equation(first.function.jx(), second.function.jx());
+        return first.At(meeting.Take(first.x));
+    }
+
+    /// <summary>
+    /// The two points where a line meets a parabola or y = k/x.
+    /// </summary>
+    internal static Point[] jw(Curve line, Curve curve)
+    {
+        Equation meeting = curve.jv();
+        meeting.Substitute(curve.y, line.function.jx());
+        Expression first, second;
+        meeting.SplitRoots(curve.x, out first, out second);
+        return new Point[] { line.At(first), line.At(second) };
+    }
+
+    private Point At(Expression x0)
+    {
+        Curve copy = jv();
+        copy.ae(x0.jx());
+        return new Point(x0, copy.function);
+    }
+
+    internal string ju()
+    {
+        return y + Strings.Lookup(-1857878809) + function.jz();
+    }
+
+    internal Curve jv()
+    {
+        return new Curve() { aa = aa.jx(), function = function.jx(), x = x, y = y };
+    }
+
+    public override string ToString()
+    {
+        return y + Strings.Lookup(-1857878809) + function.ToString();
+    }
+}
