@@ -182,4 +182,43 @@ public class JalnotecTests
     Assert.Equal("2", Shown(spec, "6", "3"));
     Assert.Throws<DivideByZeroException>(() => Run(spec, "7", "0"));
   }
+
+  [Fact]
+  public void ExpressionsExpandReduceAndReadBack()
+  {
+    string[][] cases =
+    {
+      new[] { "(x+1)^2", "x²+2x+1" }, new[] { "√2*√3", "√6" }, new[] { "1/√2", "√2/2" },
+      new[] { "8^(2/3)", "4" }, new[] { "(2x+2)/(x+1)", "2" }, new[] { "1/(1+x)+1/(1-x)", "-2/(x²-1)" },
+      new[] { "3/(2x)", "3/(2x)" }, new[] { "1.5x-π", "3x/2-π" }, new[] { "5!", "120" },
+    };
+    foreach (string[] c in cases)
+    {
+      string[,] r = Run(FunctionCatalog.CreateNumberParseSpec(), c[0]);
+      Assert.Equal(c[1], r[0, 0]);
+      Assert.Equal(r[0, 1], Expression.dd(r[0, 1]).ToString());
+    }
+  }
+
+  [Fact]
+  public void ImpossibleValuesThrowDomainException()
+  {
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateNumberParseSpec(), "1/(x-x)"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateNumberParseSpec(), "2.5!"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateTriangleAreaSpec(), "1", "1", "5"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreatePolynomialValueSpec(), "2" + Eq + "4", "x"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreatePointDistanceSpec(), "(1,2", "(0,0)"));
+    // Parallel lines never meet, and a line below the parabola misses it.
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateConicIntersectionSpec(), "y" + Eq + "x+1", "y" + Eq + "x+3", "x", "y"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateConicPairSpec(), "y" + Eq + "x-5", "y" + Eq + "x^2", "x", "y"));
+    Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateConicPairAltSpec(), "y" + Eq + "x", "y" + Eq + "x", "x", "y"));
+  }
+
+  [Fact]
+  public void IrrationalRootsStayExact()
+  {
+    string text = Shown(FunctionCatalog.CreatePolynomialRootSpec(), "x^2-2" + Eq + "0", "x");
+    Assert.Equal("x" + L(-1857872524) + "√2" + L(-1857872514) + "x" + L(-1857873261) + "-√2", text);
+    Assert.Equal("(√2,2)", Run(FunctionCatalog.CreateConicPairSpec(), "y" + Eq + "2", "y" + Eq + "x^2", "x", "y")[0, 0]);
+  }
 }

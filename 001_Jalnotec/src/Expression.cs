@@ -527,8 +527,9 @@ internal sealed class Expression
     }
 
     /// <summary>
-    /// Divides by a single-term denominator, cancels a denominator that the numerator is a multiple
-    /// of, and gives a longer denominator a positive first term.
+    /// Divides by a single-term denominator; otherwise clears both sides of their terms' own
+    /// denominators, cancels a denominator that the numerator is a multiple of, and gives a longer
+    /// denominator a positive first term.
     /// </summary>
     private static void Simplify(ref List<Expression> num, ref List<Expression> den)
     {
@@ -544,6 +545,25 @@ internal sealed class Expression
             den = One();
             return;
         }
+        Expression clear = new Expression(1L) { cz = new List<Entry>() };
+        foreach (List<Expression> terms in new[] { num, den })
+        {
+            foreach (Expression term in terms)
+            {
+                clear.cy = new Fraction(MathUtil.Lcm(clear.cy.ew, term.cy.ex), 1L);
+                if (term.cz == null) continue;
+                foreach (Entry e in term.cz)
+                {
+                    if (e.cp.df() && e.cp.cy.ew < 0L && !clear.cz.Exists(x => x.cn == e.cn && !(x.cp.cy < -e.cp.cy)))
+                    {
+                        clear.cz.RemoveAll(x => x.cn == e.cn);
+                        clear.cz.Add(new Entry(e.cn, new Expression(-e.cp.cy), e.co));
+                    }
+                }
+            }
+        }
+        num = Multiply(num, NormalizeTerm(clear));
+        den = Multiply(den, NormalizeTerm(clear));
         List<Expression> ratio = Multiply(new List<Expression> { num[0] }, Inverse(den[0]));
         if (Collect(num, Multiply(den, Negate(ratio))).Count == 0)
         {
