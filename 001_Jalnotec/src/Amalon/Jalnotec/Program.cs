@@ -92,7 +92,7 @@ namespace Amalon.Jalnotec
 		internal readonly List<Vast> fields = new List<Vast>();
 		internal readonly List<Label> shown = new List<Label>();
 		internal readonly List<Label> plain = new List<Label>();
-		internal readonly Label status = new Label() { ForeColor = Color.Yellow };
+		internal readonly Label status = new Label();
 		private int top = 8;
 
 		internal CalculatorForm(FunctionBase spec, string name) : base("SteelBlue")
@@ -136,6 +136,7 @@ namespace Amalon.Jalnotec
 				Add(decimals, null);
 			}
 			Add(status, null);
+			status.ForeColor = Color.Yellow;
 			status.Height = 40;
 			ClientSize = new Size(ClientSize.Width, Math.Min(100 + top + 40, 700));
 		}
