@@ -451,6 +451,14 @@ internal sealed class Expression
     {
         List<Expression> num, den;
         Reduce(this, out num, out den);
+        return Make(num, den);
+    }
+
+    /// <summary>
+    /// The expression of simplified numerator and denominator terms.
+    /// </summary>
+    private static Expression Make(List<Expression> num, List<Expression> den)
+    {
         if (num.Count == 0) return new Expression(0L);
         if (num.Count == 1 && IsOne(den)) return num[0];
         return new Expression(1L) { db = num, dc = den };
@@ -479,7 +487,7 @@ internal sealed class Expression
                 break;
         }
         Simplify(ref an, ref ad);
-        return new Expression(1L) { db = an, dc = ad }.Normalized();
+        return Make(an, ad);
     }
 
     /// <summary>
@@ -487,32 +495,30 @@ internal sealed class Expression
     /// </summary>
     private static void Reduce(Expression e, out List<Expression> num, out List<Expression> den)
     {
-        den = One();
         if (e.db == null)
         {
             num = NormalizeTerm(e);
+            den = One();
             return;
         }
+        ReduceSum(e.db, out num, out den);
+        List<Expression> below = One(), belowDen = One();
+        if (e.dc != null) ReduceSum(e.dc, out below, out belowDen);
+        num = Multiply(Multiply(num, belowDen), new List<Expression> { new Expression(e.cy) });
+        den = Multiply(den, below);
+        Simplify(ref num, ref den);
+    }
+
+    private static void ReduceSum(List<Expression> terms, out List<Expression> num, out List<Expression> den)
+    {
         num = new List<Expression>();
+        den = One();
         List<Expression> n, d;
-        foreach (Expression term in e.db)
+        foreach (Expression term in terms)
         {
             Reduce(term, out n, out d);
             AddQuotient(ref num, ref den, n, d);
         }
-        List<Expression> below = One(), belowDen = One();
-        if (e.dc != null)
-        {
-            below = new List<Expression>();
-            foreach (Expression term in e.dc)
-            {
-                Reduce(term, out n, out d);
-                AddQuotient(ref below, ref belowDen, n, d);
-            }
-        }
-        num = Multiply(Multiply(num, belowDen), new List<Expression> { new Expression(e.cy) });
-        den = Multiply(den, below);
-        Simplify(ref num, ref den);
     }
 
     private static void AddQuotient(ref List<Expression> num, ref List<Expression> den, List<Expression> otherNum, List<Expression> otherDen)
@@ -562,8 +568,9 @@ internal sealed class Expression
                 }
             }
         }
-        num = Multiply(num, NormalizeTerm(clear));
-        den = Multiply(den, NormalizeTerm(clear));
+        List<Expression> clearing = NormalizeTerm(clear);
+        num = Multiply(num, clearing);
+        den = Multiply(den, clearing);
         List<Expression> ratio = Multiply(new List<Expression> { num[0] }, Inverse(den[0]));
         if (Collect(num, Multiply(den, Negate(ratio))).Count == 0)
         {
