@@ -42,9 +42,12 @@ public class JalnotecTests
   public void PolynomialValueSolvesAndFlipsInequalities()
   {
     Assert.Equal("x" + Eq + "2", Shown(FunctionCatalog.CreatePolynomialValueSpec(), "2x+1" + Eq + "5", "x"));
+    Assert.Equal("x" + Eq + "-1/(a+1)", Shown(FunctionCatalog.CreatePolynomialValueSpec(), "x+1/(a+1)" + Eq + "0", "x"));
     string less = L(-1857872691), more = L(-1857872651);
     Assert.Equal("x" + less + "2", Shown(FunctionCatalog.CreatePolynomialValueAltSpec(), "2x+1" + less + "5", "x"));
     Assert.Equal("x" + more + "-2", Shown(FunctionCatalog.CreatePolynomialValueAltSpec(), "-2x" + less + "4", "x"));
+    // A negative denominator that is a sum flips the inequality too.
+    Assert.Equal("x" + more + "1-√2", Shown(FunctionCatalog.CreatePolynomialValueAltSpec(), "x/(1-√2)" + less + "1", "x"));
   }
 
   [Fact]
@@ -62,6 +65,8 @@ public class JalnotecTests
     string[,] r = Run(FunctionCatalog.CreatePolynomialSumSpec(), "x+y" + Eq + "3", "x-y" + Eq + "1", "x", "y");
     Assert.Equal("2", r[0, 0]);
     Assert.Equal("1", r[1, 0]);
+    r = Run(FunctionCatalog.CreatePolynomialSumSpec(), "ax+y" + Eq + "3", "x-y" + Eq + "1", "x", "y");
+    Assert.Equal(new[] { "4a/(a²+a)", "(-a+3)/(a+1)" }, new[] { r[0, 0], r[1, 0] });
   }
 
   [Fact]
@@ -74,6 +79,8 @@ public class JalnotecTests
     Assert.Equal(new[] { "2", "1", "y" + Eq + "2x+1" }, new[] { r[0, 0], r[1, 0], r[2, 0] });
     r = Run(FunctionCatalog.CreateCurveQuadSpec(), "y" + Eq + "x^2-3x+2", "x", "y");
     Assert.Equal(new[] { "1", "-3", "2", "1", "y" + Eq + "x²-3x+2" }, new[] { r[0, 0], r[1, 0], r[2, 0], r[3, 0], r[4, 0] });
+    r = Run(FunctionCatalog.CreateCurveQuadSpec(), "y" + Eq + "-x^2+2x+3", "x", "y");
+    Assert.Equal(new[] { "-1", "2", "3", "16" }, new[] { r[0, 0], r[1, 0], r[2, 0], r[3, 0] });
   }
 
   [Fact]

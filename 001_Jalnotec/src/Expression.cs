@@ -389,11 +389,15 @@ internal sealed class Expression
         return copy;
     }
     /// <summary>
-    /// Expands and collects like terms, in place.
+    /// Expands and collects like terms of an "= 0" side, in place: a sum under the bar is multiplied
+    /// out, keeping the sign of a known denominator, so that the terms stand over one Expression(1).
     /// </summary>
     internal void jy()
     {
-        Assign(Normalized());
+        List<Expression> num, den;
+        Reduce(this, out num, out den);
+        Expression below = Make(den, One());
+        Assign(Make(!below.HasUnknowns() && below.Value() < 0 ? Negate(num) : num, One()));
     }
     /// <summary>
     /// 0 when both are equal.

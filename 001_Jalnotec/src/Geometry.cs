@@ -112,11 +112,19 @@ internal sealed class Curve
     }
 
     /// <summary>
-    /// a, b, c and the discriminant of a parabola, as SplitByVariable gives them.
+    /// a, b, c and the discriminant of a parabola y = ax² + bx + c. SplitByVariable makes a negative
+    /// a positive, as an equation allows, so the signs are turned back when they were changed.
     /// </summary>
     internal void ae(out Expression a, out Expression b, out Expression c, out Expression d)
     {
         Equation.SplitByVariable(function.jx(), x, out a, out b, out c, out d);
+        Expression t = new Expression(x);
+        if ((a * t * t + b * t + c).CompareTo(function) != 0)
+        {
+            a.ka();
+            b.ka();
+            c.ka();
+        }
     }
 
     /// <summary>
