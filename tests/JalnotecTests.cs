@@ -28,6 +28,7 @@ public class JalnotecTests
     Assert.Equal("5/6", Shown(FunctionCatalog.CreateNumberParseSpec(), "1/2+1/3"));
     Assert.Equal("2√2", Shown(FunctionCatalog.CreateNumberParseSpec(), "√8"));
     Assert.Equal("5x", Shown(FunctionCatalog.CreateNumberParseSpec(), "x+x+3x"));
+    Assert.Contains("/(x+2)", Shown(FunctionCatalog.CreateNumberParseSpec(), "√((x+1)/(x+2))*√((x+1)/(x+2))"));
     Assert.Throws<DomainException>(() => Run(FunctionCatalog.CreateNumberParseSpec(), "2+"));
   }
 

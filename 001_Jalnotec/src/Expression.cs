@@ -675,8 +675,8 @@ internal sealed class Expression
 
     /// <summary>
     /// Simplifies one term: merges powers of the same letter, evaluates and merges the roots of
-    /// numbers (taking their powers out), and multiplies out a sum whose exponents add up to a whole
-    /// number. Gives no term for zero, and several when such a sum was multiplied out.
+    /// numbers (taking their powers out), and multiplies out a sum with no sum under its bar whose
+    /// exponents add up to a whole number. Gives no term for zero, and several when such a sum was multiplied out.
     /// </summary>
     private static List<Expression> NormalizeTerm(Expression term)
     {
@@ -708,7 +708,7 @@ internal sealed class Expression
                         exponent = exponent + roots[i].ds;
                         roots.RemoveAt(i);
                     }
-                    if (exponent.df() && exponent.cy.ex == 1L && exponent.cy.ew >= 0L)
+                    if (exponent.df() && exponent.cy.ex == 1L && exponent.cy.ew >= 0L && (power.dc == null || IsOne(power.dc)))
                         sum = power.kd(exponent.cy.ew) * (sum ?? new Expression(1L));
                     else roots.Add(new Pair(power, exponent));
                     continue;
