@@ -110,9 +110,9 @@ internal sealed class Equation
                     }
                     else
                     {
-                        // If no relation was found, i is -1 and Substring(0, -1) throws
-                        // ArgumentOutOfRangeException.
+                        // Text with no relation at all is refused as a DomainException.
                         i = text.IndexOf(Strings.Lookup((-1857872651)));
+                        if (i == -1) throw new DomainException("没有等号或不等号", text);
                         strArray[0] = text.Substring(0, i);
                         strArray[1] = text.Substring(i + 1);
                         relationText = Strings.Lookup((-1857872651));
