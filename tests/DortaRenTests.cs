@@ -90,6 +90,13 @@ public class DortaRenTests
       form.Show();
       int clicks = 0;
       button.Click += delegate { clicks++; };
+      string raised = "";
+      button.MouseDown += delegate { raised += "D"; };
+      button.MouseUp += delegate { raised += "U"; };
+      button.MouseLeave += delegate { raised += "L"; };
+      button.GotFocus += delegate { raised += "G"; };
+      button.LostFocus += delegate { raised += "F"; };
+      button.Paint += delegate { raised += "P"; };
       Send(button, 0x201, 5, 5);
       Send(button, 0x202, 5, 5);
       Assert.Equal(1, clicks);
@@ -124,6 +131,16 @@ public class DortaRenTests
       button.DialogResult = DialogResult.OK;
       Assert.Equal("tip", button.ToolTipText);
       Assert.Equal(DialogResult.OK, button.DialogResult);
+      button.PerformClick();
+      Assert.Equal(DialogResult.OK, form.DialogResult);
+      form.DialogResult = DialogResult.None;
+      Send(button, 0x201, 5, 5);
+      Send(button, 0x202, 5, 5);
+      Assert.Equal(DialogResult.OK, form.DialogResult);
+      foreach (string name in new[] {"OnGotFocus", "OnLostFocus"})
+        typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
+          .Invoke(button, new object[] {EventArgs.Empty});
+      foreach (char c in "DULGFP") Assert.Contains(c.ToString(), raised);
       button.Enabled = false;
       Assert.Equal(ImageButton.ButtonState.Pressed, button.Stat);
     }

@@ -171,11 +171,21 @@ namespace DortaRen
 
     public void PerformClick() 
     {
-      // Raises Click directly; DialogResult is only stored here.
       OnClick(EventArgs.Empty);
     }
 
     #endregion
+
+    protected override void OnClick(EventArgs e) 
+    {
+      // As with a Button, a click hands DialogResult to the form, which closes a modal dialog.
+      Form form = FindForm();
+      if (form != null)
+      {
+        form.DialogResult = dialogResult;
+      }
+      base.OnClick (e);
+    }
 
     protected override void OnMouseMove(MouseEventArgs e) 
     {
@@ -189,11 +199,13 @@ namespace DortaRen
 
     protected override void OnMouseLeave(EventArgs e) 
     {
+      base.OnMouseLeave (e);
       Stat = ButtonState.Normal;
     }
 
     protected override void OnMouseDown(MouseEventArgs e) 
     {
+      base.OnMouseDown (e);
       if (e.Button == MouseButtons.Left)
       {
         Stat = ButtonState.Pressed;
@@ -203,6 +215,7 @@ namespace DortaRen
 
     protected override void OnMouseUp(MouseEventArgs e) 
     {
+      base.OnMouseUp (e);
       if (e.Button == MouseButtons.Left)
       {
         Stat = ButtonState.Hover;
@@ -211,11 +224,13 @@ namespace DortaRen
 
     protected override void OnLostFocus(EventArgs e) 
     {
+      base.OnLostFocus (e);
       Stat = ButtonState.Normal;
     }
 
     protected override void OnGotFocus(EventArgs e) 
     {
+      base.OnGotFocus (e);
       Stat = ButtonState.Hover;
     }
 
@@ -252,8 +267,12 @@ namespace DortaRen
       if (Text != string.Empty)
       {
         TextFormatFlags flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
-        TextRenderer.DrawText(e.Graphics , Text ,new Font(j.ba(1822469965),10) ,ClientRectangle ,Color.White ,flags);
+        using (Font font = new Font(j.ba(1822469965),10))
+        {
+          TextRenderer.DrawText(e.Graphics , Text ,font ,ClientRectangle ,Color.White ,flags);
+        }
       }
+      base.OnPaint (e);
     }
 
     protected override void OnSizeChanged(EventArgs e) 
@@ -268,6 +287,16 @@ namespace DortaRen
     {
       base.OnResize (e);
       Size = NormalImage.Size;
+    }
+
+    protected override void Dispose(bool disposing) 
+    {
+      // The tooltip made by ToolTipText goes with the button.
+      if (disposing && toolTip != null)
+      {
+        toolTip.Dispose();
+      }
+      base.Dispose (disposing);
     }
 
   }
