@@ -175,9 +175,9 @@ public class JalnotecTests
   public void CirclePairUsesTheHeight()
   {
     string[,] r = Run(FunctionCatalog.CreateCirclePairSpec(), "1", "2");
-    Assert.Equal(new[] { "5π", "2π" }, new[] { r[0, 0], r[1, 0] });
+    Assert.Equal(new[] { "6π", "2π" }, new[] { r[0, 0], r[1, 0] });
     r = Run(FunctionCatalog.CreateCirclePairSpec(), "1", "5");
-    Assert.Equal(new[] { "11π", "5π" }, new[] { r[0, 0], r[1, 0] });
+    Assert.Equal(new[] { "12π", "5π" }, new[] { r[0, 0], r[1, 0] });
   }
 
   [Fact]

@@ -809,7 +809,7 @@ namespace Amalon.Jalnotec
 				Expression pi = new Expression('π');
 				Expression result1 = f1 * pi * 2L;
 				Expression result2 = f1.kd(2L) * pi;
-				Expression result3 = result1 * f2 + result2;
+				Expression result3 = result1 * f2 + result2 * 2L;
 				Expression result4 = result2 * f2;
 				string rk1 = result3.jz();
 				string rk2 = result4.jz();
