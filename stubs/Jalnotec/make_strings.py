@@ -13,7 +13,7 @@ import glob, os, re, struct
 
 KEY = b"JalnotecStandIn!"
 here = os.path.dirname(os.path.abspath(__file__))
-sources = glob.glob(os.path.join(here, "..", "..", "001_Jalnotec", "src", "**", "*.cs"), recursive=True)
+sources = glob.glob(os.path.join(here, "..", "..", "Jalnotec", "src", "**", "*.cs"), recursive=True)
 ids = sorted({int(i) for f in sources for i in re.findall(r"Strings\.Lookup\(\(?(-?\d+)", open(f, encoding="utf-8").read())})
 
 
