@@ -204,7 +204,7 @@ public class JalnotecTests
     {
       string[,] r = Run(FunctionCatalog.CreateNumberParseSpec(), c[0]);
       Assert.Equal(c[1], r[0, 0]);
-      Assert.Equal(r[0, 1], Expression.dd(r[0, 1]).ToString());
+      Assert.Equal(r[0, 1], Expression.Parse(r[0, 1]).ToString());
     }
   }
 

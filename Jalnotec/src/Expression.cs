@@ -5,12 +5,12 @@ using System.Text;
 using Inunx;
 
 /// <summary>
-/// A rational number ew/ex, kept reduced, with the sign on the numerator ew.
+/// A rational number Numerator/Denominator, kept reduced, with the sign on the Numerator.
 /// </summary>
 internal struct Fraction
 {
-    internal long ew;
-    internal long ex;
+    internal long Numerator;
+    internal long Denominator;
 
     internal Fraction(long numerator, long denominator)
     {
@@ -19,29 +19,29 @@ internal struct Fraction
         // sign then moves to the numerator.
         long g = Math.Abs(MathUtil.Gcd(numerator, denominator));
         if (denominator < 0L) g = -g;
-        ew = numerator / g;
-        ex = denominator / g;
+        Numerator = numerator / g;
+        Denominator = denominator / g;
     }
 
     public static Fraction operator +(Fraction a, Fraction b)
     {
-        return new Fraction(a.ew * b.ex + b.ew * a.ex, a.ex * b.ex);
+        return new Fraction(a.Numerator * b.Denominator + b.Numerator * a.Denominator, a.Denominator * b.Denominator);
     }
     public static Fraction operator *(Fraction a, Fraction b)
     {
-        return new Fraction(a.ew * b.ew, a.ex * b.ex);
+        return new Fraction(a.Numerator * b.Numerator, a.Denominator * b.Denominator);
     }
     public static Fraction operator /(Fraction a, Fraction b)
     {
-        return new Fraction(a.ew * b.ex, a.ex * b.ew);
+        return new Fraction(a.Numerator * b.Denominator, a.Denominator * b.Numerator);
     }
     public static Fraction operator -(Fraction a)
     {
-        return new Fraction(-a.ew, a.ex);
+        return new Fraction(-a.Numerator, a.Denominator);
     }
     public static bool operator >(Fraction a, Fraction b)
     {
-        return a.ew * b.ex > b.ew * a.ex;
+        return a.Numerator * b.Denominator > b.Numerator * a.Denominator;
     }
     public static bool operator <(Fraction a, Fraction b)
     {
@@ -50,35 +50,35 @@ internal struct Fraction
 }
 
 /// <summary>
-/// One factor of a term: the letter cn raised to cp. co is null for an unknown and holds the value
-/// of a known constant such as π.
+/// One factor of a term: Letter raised to Exponent. Constant is null for an unknown and holds the
+/// value of a known constant such as π.
 /// </summary>
 internal sealed class Entry
 {
-    internal char cn;
-    internal Expression cp;
-    internal double? co;
+    internal char Letter;
+    internal Expression Exponent;
+    internal double? Constant;
 
     internal Entry(char letter, Expression exponent, double? value)
     {
-        cn = letter;
-        cp = exponent;
-        co = value;
+        Letter = letter;
+        Exponent = exponent;
+        Constant = value;
     }
 }
 
 /// <summary>
-/// A power that stays unevaluated, such as √2 held as 2^(1/2): dr is the base and ds the exponent.
+/// A power that stays unevaluated, such as √2 held as 2^(1/2): Base raised to Exponent.
 /// </summary>
 internal sealed class Pair
 {
-    internal Expression dr;
-    internal Expression ds;
+    internal Expression Base;
+    internal Expression Exponent;
 
     internal Pair(Expression power, Expression exponent)
     {
-        dr = power;
-        ds = exponent;
+        Base = power;
+        Exponent = exponent;
     }
 }
 
@@ -97,31 +97,32 @@ internal sealed class DomainException : Exception
 }
 
 /// <summary>
-/// cy · Πcz · Πda when db is null, otherwise cy · Σdb / Σdc. Operators and the in-place methods
-/// leave the simplified form: zero is a single term with cy.ew 0, a single term has db null, and a
-/// sum has db as its terms (like terms collected, highest degree first) and dc as the terms of its
-/// denominator, one Expression(1) when there is none.
+/// Coefficient · ΠFactors · ΠRoots when NumeratorTerms is null, otherwise Coefficient ·
+/// ΣNumeratorTerms / ΣDenominatorTerms. Operators and the in-place methods leave the simplified
+/// form: zero is a single term with Coefficient.Numerator 0, a single term has NumeratorTerms null,
+/// and a sum has NumeratorTerms as its terms (like terms collected, highest degree first) and
+/// DenominatorTerms as the terms of its denominator, one Expression(1) when there is none.
 /// </summary>
 internal sealed class Expression
 {
-    internal Fraction cy;
-    internal List<Entry> cz;
-    internal List<Pair> da;
-    internal List<Expression> db;
-    internal List<Expression> dc;
+    internal Fraction Coefficient;
+    internal List<Entry> Factors;
+    internal List<Pair> Roots;
+    internal List<Expression> NumeratorTerms;
+    internal List<Expression> DenominatorTerms;
 
     internal Expression() : this(1L) { }
     internal Expression(long value) : this(new Fraction(value, 1L)) { }
     private Expression(Fraction value)
     {
-        cy = value;
+        Coefficient = value;
     }
     /// <summary>
     /// A letter; π is the known constant.
     /// </summary>
     internal Expression(char letter) : this(1L)
     {
-        cz = new List<Entry> { new Entry(letter, new Expression(1L), letter == 'π' ? Math.PI : (double?)null) };
+        Factors = new List<Entry> { new Entry(letter, new Expression(1L), letter == 'π' ? Math.PI : (double?)null) };
     }
 
     public static implicit operator Expression(long value)
@@ -150,7 +151,7 @@ internal sealed class Expression
     /// Reads integers, decimals, fractions, letters, π, √, ^, !, brackets, signs and implied
     /// products such as 2x and 3(x+1), and simplifies the result.
     /// </summary>
-    internal static Expression dd(string text)
+    internal static Expression Parse(string text)
     {
         int i = 0;
         Expression result = ParseSum(text, ref i);
@@ -197,7 +198,7 @@ internal sealed class Expression
         {
             bool minus = s[i++] == '-';
             Expression value = ParseUnary(s, ref i);
-            return minus ? value.ka() : value;
+            return minus ? value.Negate() : value;
         }
         return ParsePower(s, ref i);
     }
@@ -208,9 +209,9 @@ internal sealed class Expression
         while (i < s.Length && s[i] == '!')
         {
             i++;
-            if (!(value.df() && value.cy.ex == 1L && value.cy.ew >= 0L))
+            if (!(value.IsRational() && value.Coefficient.Denominator == 1L && value.Coefficient.Numerator >= 0L))
                 throw new DomainException("阶乘只能用于非负整数", s);
-            value = new Expression(MathUtil.Factorial(value.cy.ew));
+            value = new Expression(MathUtil.Factorial(value.Coefficient.Numerator));
         }
         if (Skip(s, ref i) && s[i] == '^')
         {
@@ -235,7 +236,7 @@ internal sealed class Expression
         if (c == '√')
         {
             i++;
-            return ParsePower(s, ref i).dg(2L);
+            return ParsePower(s, ref i).Root(2L);
         }
         if (char.IsLetter(c))
         {
@@ -274,9 +275,9 @@ internal sealed class Expression
     private static Expression Power(Expression value, Expression exponent)
     {
         exponent = exponent.Normalized();
-        if (!exponent.df()) throw new DomainException("指数必须是有理数", exponent.jz());
-        Expression raised = value.kd(exponent.cy.ew);
-        return exponent.cy.ex == 1L ? raised : raised.dg(exponent.cy.ex);
+        if (!exponent.IsRational()) throw new DomainException("指数必须是有理数", exponent.Describe());
+        Expression raised = value.Pow(exponent.Coefficient.Numerator);
+        return exponent.Coefficient.Denominator == 1L ? raised : raised.Root(exponent.Coefficient.Denominator);
     }
     #endregion
 
@@ -284,115 +285,115 @@ internal sealed class Expression
     /// <summary>
     /// Equals the integer value.
     /// </summary>
-    internal bool dd(long value)
+    internal bool EqualsInteger(long value)
     {
         Expression e = Normalized();
-        return e.df() && e.cy.ew == value && e.cy.ex == 1L;
+        return e.IsRational() && e.Coefficient.Numerator == value && e.Coefficient.Denominator == 1L;
     }
     /// <summary>
     /// Multiplies by factor in place.
     /// </summary>
-    internal void dd(Fraction factor)
+    internal void MultiplyBy(Fraction factor)
     {
         Assign(this * new Expression(factor));
     }
     /// <summary>
     /// Puts value in for the letter, in place.
     /// </summary>
-    internal void dd(char letter, Expression value)
+    internal void Substitute(char letter, Expression value)
     {
         Assign(Substituted(letter, value).Normalized());
     }
     /// <summary>
     /// Becomes value^(1/root), the solution of x^root = value.
     /// </summary>
-    internal void dd(Expression value, Expression root)
+    internal void AssignRoot(Expression value, Expression root)
     {
         Expression n = root.Normalized();
-        if (!n.df()) throw new DomainException("指数必须是有理数", n.jz());
-        Assign(Power(value, new Expression(new Fraction(n.cy.ex, n.cy.ew))));
+        if (!n.IsRational()) throw new DomainException("指数必须是有理数", n.Describe());
+        Assign(Power(value, new Expression(new Fraction(n.Coefficient.Denominator, n.Coefficient.Numerator))));
     }
     /// <summary>
     /// A rational number.
     /// </summary>
-    internal bool df()
+    internal bool IsRational()
     {
-        return db == null && cz == null && da == null;
+        return NumeratorTerms == null && Factors == null && Roots == null;
     }
-    internal void df(Expression value)
+    internal void Add(Expression value)
     {
         Assign(this + value);
     }
-    internal void df(long divisor)
+    internal void DivideBy(long divisor)
     {
         Assign(this / divisor);
     }
     /// <summary>
-    /// A single term with no unknowns, so that cy carries its sign.
+    /// A single term with no unknowns, so that Coefficient carries its sign.
     /// </summary>
-    internal bool dg()
+    internal bool IsConstant()
     {
-        return db == null && !HasUnknowns();
+        return NumeratorTerms == null && !HasUnknowns();
     }
     /// <summary>
     /// The root-th root as a new expression, with the root's powers taken out: √8 is 2√2.
     /// </summary>
-    internal Expression dg(long root)
+    internal Expression Root(long root)
     {
         Expression e = Normalized();
         Expression inverse = new Expression(new Fraction(1L, root));
-        if (e.cy.ew == 0L) return e;
+        if (e.Coefficient.Numerator == 0L) return e;
         Expression result = new Expression(1L);
-        if (e.db != null)
+        if (e.NumeratorTerms != null)
         {
-            result.da = new List<Pair> { new Pair(e, inverse) };
+            result.Roots = new List<Pair> { new Pair(e, inverse) };
             return result.Normalized();
         }
-        result.da = new List<Pair> { new Pair(new Expression(e.cy), inverse) };
-        if (e.da != null)
-            foreach (Pair p in e.da) result.da.Add(new Pair(p.dr, p.ds * inverse));
-        if (e.cz != null)
-            result.cz = e.cz.ConvertAll(x => new Entry(x.cn, x.cp * inverse, x.co));
+        result.Roots = new List<Pair> { new Pair(new Expression(e.Coefficient), inverse) };
+        if (e.Roots != null)
+            foreach (Pair p in e.Roots) result.Roots.Add(new Pair(p.Base, p.Exponent * inverse));
+        if (e.Factors != null)
+            result.Factors = e.Factors.ConvertAll(x => new Entry(x.Letter, x.Exponent * inverse, x.Constant));
         return result.Normalized();
     }
-    internal void dh(Expression divisor)
+    internal void DivideBy(Expression divisor)
     {
         Assign(this / divisor);
     }
-    internal Expression ka()
+    internal Expression Negate()
     {
-        if (db == null) cy = -cy;
-        else foreach (Expression term in db) term.ka();
+        if (NumeratorTerms == null) Coefficient = -Coefficient;
+        else foreach (Expression term in NumeratorTerms) term.Negate();
         return this;
     }
-    internal void kc(long factor)
+    internal void MultiplyBy(long factor)
     {
         Assign(this * factor);
     }
     /// <summary>
     /// The power as a new expression.
     /// </summary>
-    internal Expression kd(long power)
+    internal Expression Pow(long power)
     {
-        if (power < 0L) return new Expression(1L) / kd(-power);
+        if (power < 0L) return new Expression(1L) / Pow(-power);
         Expression result = new Expression(1L);
         for (long i = 0L; i < power; i++) result = result * this;
         return result;
     }
-    internal Expression jx()
+    internal Expression Copy()
     {
-        Expression copy = new Expression(cy);
-        if (cz != null) copy.cz = cz.ConvertAll(x => new Entry(x.cn, x.cp.jx(), x.co));
-        if (da != null) copy.da = da.ConvertAll(x => new Pair(x.dr.jx(), x.ds.jx()));
-        if (db != null) copy.db = db.ConvertAll(x => x.jx());
-        if (dc != null) copy.dc = dc.ConvertAll(x => x.jx());
+        Expression copy = new Expression(Coefficient);
+        if (Factors != null) copy.Factors = Factors.ConvertAll(x => new Entry(x.Letter, x.Exponent.Copy(), x.Constant));
+        if (Roots != null) copy.Roots = Roots.ConvertAll(x => new Pair(x.Base.Copy(), x.Exponent.Copy()));
+        if (NumeratorTerms != null) copy.NumeratorTerms = NumeratorTerms.ConvertAll(x => x.Copy());
+        if (DenominatorTerms != null) copy.DenominatorTerms = DenominatorTerms.ConvertAll(x => x.Copy());
         return copy;
     }
     /// <summary>
     /// Expands and collects like terms of an "= 0" side, in place: a sum under the bar is multiplied
     /// out, keeping the sign of a known denominator, so that the terms stand over one Expression(1).
     /// </summary>
-    internal void jy()
+    internal void Expand()
     {
         List<Expression> num, den;
         Reduce(this, out num, out den);
@@ -409,31 +410,31 @@ internal sealed class Expression
 
     private void Assign(Expression value)
     {
-        cy = value.cy;
-        cz = value.cz;
-        da = value.da;
-        db = value.db;
-        dc = value.dc;
+        Coefficient = value.Coefficient;
+        Factors = value.Factors;
+        Roots = value.Roots;
+        NumeratorTerms = value.NumeratorTerms;
+        DenominatorTerms = value.DenominatorTerms;
     }
 
     private Expression Substituted(char letter, Expression value)
     {
-        Expression result = new Expression(cy);
-        if (db != null)
+        Expression result = new Expression(Coefficient);
+        if (NumeratorTerms != null)
         {
-            result.db = db.ConvertAll(x => x.Substituted(letter, value));
-            if (dc != null) result.dc = dc.ConvertAll(x => x.Substituted(letter, value));
+            result.NumeratorTerms = NumeratorTerms.ConvertAll(x => x.Substituted(letter, value));
+            if (DenominatorTerms != null) result.DenominatorTerms = DenominatorTerms.ConvertAll(x => x.Substituted(letter, value));
             return result;
         }
-        if (da != null) result.da = da.ConvertAll(x => new Pair(x.dr.Substituted(letter, value), x.ds.jx()));
+        if (Roots != null) result.Roots = Roots.ConvertAll(x => new Pair(x.Base.Substituted(letter, value), x.Exponent.Copy()));
         Expression put = new Expression(1L);
-        if (cz != null)
+        if (Factors != null)
         {
-            result.cz = new List<Entry>();
-            foreach (Entry e in cz)
+            result.Factors = new List<Entry>();
+            foreach (Entry e in Factors)
             {
-                if (e.co == null && e.cn == letter) put = put * Power(value, e.cp);
-                else result.cz.Add(new Entry(e.cn, e.cp.jx(), e.co));
+                if (e.Constant == null && e.Letter == letter) put = put * Power(value, e.Exponent);
+                else result.Factors.Add(new Entry(e.Letter, e.Exponent.Copy(), e.Constant));
             }
         }
         return result * put;
@@ -441,9 +442,9 @@ internal sealed class Expression
 
     private bool HasUnknowns()
     {
-        if (cz != null && cz.Exists(x => x.co == null)) return true;
-        if (da != null && da.Exists(x => x.dr.HasUnknowns())) return true;
-        return (db != null && db.Exists(x => x.HasUnknowns())) || (dc != null && dc.Exists(x => x.HasUnknowns()));
+        if (Factors != null && Factors.Exists(x => x.Constant == null)) return true;
+        if (Roots != null && Roots.Exists(x => x.Base.HasUnknowns())) return true;
+        return (NumeratorTerms != null && NumeratorTerms.Exists(x => x.HasUnknowns())) || (DenominatorTerms != null && DenominatorTerms.Exists(x => x.HasUnknowns()));
     }
     #endregion
 
@@ -465,7 +466,7 @@ internal sealed class Expression
     {
         if (num.Count == 0) return new Expression(0L);
         if (num.Count == 1 && IsOne(den)) return num[0];
-        return new Expression(1L) { db = num, dc = den };
+        return new Expression(1L) { NumeratorTerms = num, DenominatorTerms = den };
     }
 
     private static Expression Combine(Expression a, Expression b, char op)
@@ -499,16 +500,16 @@ internal sealed class Expression
     /// </summary>
     private static void Reduce(Expression e, out List<Expression> num, out List<Expression> den)
     {
-        if (e.db == null)
+        if (e.NumeratorTerms == null)
         {
             num = NormalizeTerm(e);
             den = One();
             return;
         }
-        ReduceSum(e.db, out num, out den);
+        ReduceSum(e.NumeratorTerms, out num, out den);
         List<Expression> below = One(), belowDen = One();
-        if (e.dc != null) ReduceSum(e.dc, out below, out belowDen);
-        num = Multiply(Multiply(num, belowDen), new List<Expression> { new Expression(e.cy) });
+        if (e.DenominatorTerms != null) ReduceSum(e.DenominatorTerms, out below, out belowDen);
+        num = Multiply(Multiply(num, belowDen), new List<Expression> { new Expression(e.Coefficient) });
         den = Multiply(den, below);
         Simplify(ref num, ref den);
     }
@@ -555,19 +556,19 @@ internal sealed class Expression
             den = One();
             return;
         }
-        Expression clear = new Expression(1L) { cz = new List<Entry>() };
+        Expression clear = new Expression(1L) { Factors = new List<Entry>() };
         foreach (List<Expression> terms in new[] { num, den })
         {
             foreach (Expression term in terms)
             {
-                clear.cy = new Fraction(MathUtil.Lcm(clear.cy.ew, term.cy.ex), 1L);
-                if (term.cz == null) continue;
-                foreach (Entry e in term.cz)
+                clear.Coefficient = new Fraction(MathUtil.Lcm(clear.Coefficient.Numerator, term.Coefficient.Denominator), 1L);
+                if (term.Factors == null) continue;
+                foreach (Entry e in term.Factors)
                 {
-                    if (e.cp.df() && e.cp.cy.ew < 0L && !clear.cz.Exists(x => x.cn == e.cn && !(x.cp.cy < -e.cp.cy)))
+                    if (e.Exponent.IsRational() && e.Exponent.Coefficient.Numerator < 0L && !clear.Factors.Exists(x => x.Letter == e.Letter && !(x.Exponent.Coefficient < -e.Exponent.Coefficient)))
                     {
-                        clear.cz.RemoveAll(x => x.cn == e.cn);
-                        clear.cz.Add(new Entry(e.cn, new Expression(-e.cp.cy), e.co));
+                        clear.Factors.RemoveAll(x => x.Letter == e.Letter);
+                        clear.Factors.Add(new Entry(e.Letter, new Expression(-e.Exponent.Coefficient), e.Constant));
                     }
                 }
             }
@@ -581,7 +582,7 @@ internal sealed class Expression
             num = ratio;
             den = One();
         }
-        else if (den[0].cy.ew < 0L)
+        else if (den[0].Coefficient.Numerator < 0L)
         {
             num = Negate(num);
             den = Negate(den);
@@ -595,19 +596,19 @@ internal sealed class Expression
 
     private static bool IsOne(List<Expression> terms)
     {
-        return terms.Count == 1 && terms[0].df() && terms[0].cy.ew == 1L && terms[0].cy.ex == 1L;
+        return terms.Count == 1 && terms[0].IsRational() && terms[0].Coefficient.Numerator == 1L && terms[0].Coefficient.Denominator == 1L;
     }
 
     private static List<Expression> Negate(List<Expression> terms)
     {
-        return terms.ConvertAll(x => x.jx().ka());
+        return terms.ConvertAll(x => x.Copy().Negate());
     }
 
     private static List<Expression> Inverse(Expression term)
     {
-        Expression inverse = new Expression(new Fraction(term.cy.ex, term.cy.ew));
-        if (term.cz != null) inverse.cz = term.cz.ConvertAll(x => new Entry(x.cn, x.cp.jx().ka(), x.co));
-        if (term.da != null) inverse.da = term.da.ConvertAll(x => new Pair(x.dr, x.ds.jx().ka()));
+        Expression inverse = new Expression(new Fraction(term.Coefficient.Denominator, term.Coefficient.Numerator));
+        if (term.Factors != null) inverse.Factors = term.Factors.ConvertAll(x => new Entry(x.Letter, x.Exponent.Copy().Negate(), x.Constant));
+        if (term.Roots != null) inverse.Roots = term.Roots.ConvertAll(x => new Pair(x.Base, x.Exponent.Copy().Negate()));
         return NormalizeTerm(inverse);
     }
 
@@ -618,11 +619,11 @@ internal sealed class Expression
         {
             foreach (Expression y in b)
             {
-                Expression product = new Expression(x.cy * y.cy) { cz = new List<Entry>(), da = new List<Pair>() };
-                if (x.cz != null) product.cz.AddRange(x.cz);
-                if (y.cz != null) product.cz.AddRange(y.cz);
-                if (x.da != null) product.da.AddRange(x.da);
-                if (y.da != null) product.da.AddRange(y.da);
+                Expression product = new Expression(x.Coefficient * y.Coefficient) { Factors = new List<Entry>(), Roots = new List<Pair>() };
+                if (x.Factors != null) product.Factors.AddRange(x.Factors);
+                if (y.Factors != null) product.Factors.AddRange(y.Factors);
+                if (x.Roots != null) product.Roots.AddRange(x.Roots);
+                if (y.Roots != null) product.Roots.AddRange(y.Roots);
                 result.AddRange(NormalizeTerm(product));
             }
         }
@@ -645,12 +646,12 @@ internal sealed class Expression
                 if (i < 0)
                 {
                     keys.Add(key);
-                    result.Add(term.jx());
+                    result.Add(term.Copy());
                 }
-                else result[i].cy = result[i].cy + term.cy;
+                else result[i].Coefficient = result[i].Coefficient + term.Coefficient;
             }
         }
-        result.RemoveAll(x => x.cy.ew == 0L);
+        result.RemoveAll(x => x.Coefficient.Numerator == 0L);
         result.Sort((x, y) =>
         {
             int c = Degree(y).CompareTo(Degree(x));
@@ -661,15 +662,15 @@ internal sealed class Expression
 
     private static string Key(Expression term)
     {
-        return TermText(new Expression(1L) { cz = term.cz, da = term.da }, false);
+        return TermText(new Expression(1L) { Factors = term.Factors, Roots = term.Roots }, false);
     }
 
     private static double Degree(Expression term)
     {
         double degree = 0;
-        if (term.cz != null)
-            foreach (Entry e in term.cz)
-                if (e.co == null && e.cp.df()) degree += e.cp.cy.ew / (double)e.cp.cy.ex;
+        if (term.Factors != null)
+            foreach (Entry e in term.Factors)
+                if (e.Constant == null && e.Exponent.IsRational()) degree += e.Exponent.Coefficient.Numerator / (double)e.Exponent.Coefficient.Denominator;
         return degree;
     }
 
@@ -680,63 +681,63 @@ internal sealed class Expression
     /// </summary>
     private static List<Expression> NormalizeTerm(Expression term)
     {
-        Fraction c = term.cy;
+        Fraction c = term.Coefficient;
         List<Entry> letters = new List<Entry>();
         List<Pair> roots = new List<Pair>();
         Expression sum = null;
-        if (term.cz != null)
+        if (term.Factors != null)
         {
-            foreach (Entry e in term.cz)
+            foreach (Entry e in term.Factors)
             {
-                int i = letters.FindIndex(x => x.cn == e.cn);
-                if (i < 0) letters.Add(new Entry(e.cn, e.cp.Normalized(), e.co));
-                else letters[i].cp = letters[i].cp + e.cp;
+                int i = letters.FindIndex(x => x.Letter == e.Letter);
+                if (i < 0) letters.Add(new Entry(e.Letter, e.Exponent.Normalized(), e.Constant));
+                else letters[i].Exponent = letters[i].Exponent + e.Exponent;
             }
         }
-        letters.RemoveAll(x => x.cp.dd(0L));
-        letters.Sort((x, y) => x.cn.CompareTo(y.cn));
-        if (term.da != null)
+        letters.RemoveAll(x => x.Exponent.EqualsInteger(0L));
+        letters.Sort((x, y) => x.Letter.CompareTo(y.Letter));
+        if (term.Roots != null)
         {
-            foreach (Pair p in term.da)
+            foreach (Pair p in term.Roots)
             {
-                Expression power = p.dr.Normalized(), exponent = p.ds.Normalized();
-                if (!power.df())
+                Expression power = p.Base.Normalized(), exponent = p.Exponent.Normalized();
+                if (!power.IsRational())
                 {
-                    int i = roots.FindIndex(x => x.dr.CompareTo(power) == 0);
+                    int i = roots.FindIndex(x => x.Base.CompareTo(power) == 0);
                     if (i >= 0)
                     {
-                        exponent = exponent + roots[i].ds;
+                        exponent = exponent + roots[i].Exponent;
                         roots.RemoveAt(i);
                     }
-                    if (exponent.df() && exponent.cy.ex == 1L && exponent.cy.ew >= 0L && (power.dc == null || IsOne(power.dc)))
-                        sum = power.kd(exponent.cy.ew) * (sum ?? new Expression(1L));
+                    if (exponent.IsRational() && exponent.Coefficient.Denominator == 1L && exponent.Coefficient.Numerator >= 0L && (power.DenominatorTerms == null || IsOne(power.DenominatorTerms)))
+                        sum = power.Pow(exponent.Coefficient.Numerator) * (sum ?? new Expression(1L));
                     else roots.Add(new Pair(power, exponent));
                     continue;
                 }
                 // power^(u/v) is (power^u)^(1/v); a rational r = a/b under the root is a·b^(v-1)
                 // under it, divided by b.
                 Fraction r = new Fraction(1L, 1L);
-                for (long k = 0L; k < Math.Abs(exponent.cy.ew); k++) r = r * power.cy;
-                if (exponent.cy.ew < 0L) r = new Fraction(1L, 1L) / r;
-                long v = exponent.cy.ex;
-                if (v == 1L || r.ew == 0L)
+                for (long k = 0L; k < Math.Abs(exponent.Coefficient.Numerator); k++) r = r * power.Coefficient;
+                if (exponent.Coefficient.Numerator < 0L) r = new Fraction(1L, 1L) / r;
+                long v = exponent.Coefficient.Denominator;
+                if (v == 1L || r.Numerator == 0L)
                 {
                     c = c * r;
                     continue;
                 }
-                if (r.ew < 0L)
+                if (r.Numerator < 0L)
                 {
-                    if (v % 2L == 0L) throw new DomainException("负数不能开偶次方", power.jz());
+                    if (v % 2L == 0L) throw new DomainException("负数不能开偶次方", power.Describe());
                     c = -c;
                     r = -r;
                 }
-                long m = r.ew;
-                for (long k = 1L; k < v; k++) m *= r.ex;
-                c = c / new Fraction(r.ex, 1L);
-                int j = roots.FindIndex(x => x.dr.df() && x.ds.cy.ex == v);
+                long m = r.Numerator;
+                for (long k = 1L; k < v; k++) m *= r.Denominator;
+                c = c / new Fraction(r.Denominator, 1L);
+                int j = roots.FindIndex(x => x.Base.IsRational() && x.Exponent.Coefficient.Denominator == v);
                 if (j >= 0)
                 {
-                    m *= roots[j].dr.cy.ew;
+                    m *= roots[j].Base.Coefficient.Numerator;
                     roots.RemoveAt(j);
                 }
                 for (long k = 2L; Math.Pow(k, v) <= m; k++)
@@ -752,9 +753,9 @@ internal sealed class Expression
             }
         }
         List<Expression> result = new List<Expression>();
-        if (c.ew == 0L) return result;
+        if (c.Numerator == 0L) return result;
         roots.Sort((x, y) => string.CompareOrdinal(RootText(x, false), RootText(y, false)));
-        result.Add(new Expression(c) { cz = letters.Count == 0 ? null : letters, da = roots.Count == 0 ? null : roots });
+        result.Add(new Expression(c) { Factors = letters.Count == 0 ? null : letters, Roots = roots.Count == 0 ? null : roots });
         if (sum == null) return result;
         List<Expression> n, d;
         Reduce(sum, out n, out d);
@@ -766,7 +767,7 @@ internal sealed class Expression
     /// <summary>
     /// The text shown: x², √, π and fractions; a number's decimal value when Options.dj is set.
     /// </summary>
-    internal string jz()
+    internal string Describe()
     {
         Expression e = Normalized();
         if (Options.dj && !e.HasUnknowns()) return e.Value().ToString(CultureInfo.InvariantCulture);
@@ -774,7 +775,7 @@ internal sealed class Expression
     }
 
     /// <summary>
-    /// Plain text that dd(string) reads back to the same value.
+    /// Plain text that Parse(string) reads back to the same value.
     /// </summary>
     public override string ToString()
     {
@@ -783,25 +784,25 @@ internal sealed class Expression
 
     private double Value()
     {
-        double value = cy.ew / (double)cy.ex;
-        if (db != null)
+        double value = Coefficient.Numerator / (double)Coefficient.Denominator;
+        if (NumeratorTerms != null)
         {
-            double num = 0, den = dc == null ? 1 : 0;
-            db.ForEach(x => num += x.Value());
-            if (dc != null) dc.ForEach(x => den += x.Value());
+            double num = 0, den = DenominatorTerms == null ? 1 : 0;
+            NumeratorTerms.ForEach(x => num += x.Value());
+            if (DenominatorTerms != null) DenominatorTerms.ForEach(x => den += x.Value());
             return value * num / den;
         }
-        if (cz != null) cz.ForEach(x => value *= Math.Pow(x.co.Value, x.cp.Value()));
-        if (da != null) da.ForEach(x => value *= Math.Pow(x.dr.Value(), x.ds.Value()));
+        if (Factors != null) Factors.ForEach(x => value *= Math.Pow(x.Constant.Value, x.Exponent.Value()));
+        if (Roots != null) Roots.ForEach(x => value *= Math.Pow(x.Base.Value(), x.Exponent.Value()));
         return value;
     }
 
     private string Text(bool shown)
     {
-        if (db == null) return TermText(this, shown);
-        string num = SumText(db, shown);
-        if (dc == null || IsOne(dc)) return num;
-        return (db.Count > 1 ? "(" + num + ")" : num) + "/(" + SumText(dc, shown) + ")";
+        if (NumeratorTerms == null) return TermText(this, shown);
+        string num = SumText(NumeratorTerms, shown);
+        if (DenominatorTerms == null || IsOne(DenominatorTerms)) return num;
+        return (NumeratorTerms.Count > 1 ? "(" + num + ")" : num) + "/(" + SumText(DenominatorTerms, shown) + ")";
     }
 
     private static string SumText(List<Expression> terms, bool shown)
@@ -823,40 +824,40 @@ internal sealed class Expression
     private static string TermText(Expression term, bool shown)
     {
         StringBuilder num = new StringBuilder(), den = new StringBuilder();
-        int below = term.cy.ex == 1L ? 0 : 1;
-        if (term.cz != null)
+        int below = term.Coefficient.Denominator == 1L ? 0 : 1;
+        if (term.Factors != null)
         {
-            foreach (Entry e in term.cz)
+            foreach (Entry e in term.Factors)
             {
-                if (e.cp.df() && e.cp.cy.ew < 0L)
+                if (e.Exponent.IsRational() && e.Exponent.Coefficient.Numerator < 0L)
                 {
-                    den.Append(Raised(e.cn.ToString(), new Expression(-e.cp.cy), shown));
+                    den.Append(Raised(e.Letter.ToString(), new Expression(-e.Exponent.Coefficient), shown));
                     below++;
                 }
-                else num.Append(Raised(e.cn.ToString(), e.cp, shown));
+                else num.Append(Raised(e.Letter.ToString(), e.Exponent, shown));
             }
         }
-        if (term.da != null) term.da.ForEach(x => num.Append(RootText(x, shown)));
-        long n = Math.Abs(term.cy.ew);
-        string text = (term.cy.ew < 0L ? "-" : "") + (n != 1L || num.Length == 0 ? n.ToString() : "") + num;
+        if (term.Roots != null) term.Roots.ForEach(x => num.Append(RootText(x, shown)));
+        long n = Math.Abs(term.Coefficient.Numerator);
+        string text = (term.Coefficient.Numerator < 0L ? "-" : "") + (n != 1L || num.Length == 0 ? n.ToString() : "") + num;
         if (below == 0) return text;
-        string d = (term.cy.ex == 1L ? "" : term.cy.ex.ToString()) + den;
+        string d = (term.Coefficient.Denominator == 1L ? "" : term.Coefficient.Denominator.ToString()) + den;
         return text + "/" + (below > 1 ? "(" + d + ")" : d);
     }
 
     private static string RootText(Pair root, bool shown)
     {
-        Expression p = root.dr, e = root.ds;
-        string power = p.df() && p.cy.ex == 1L && p.cy.ew >= 0L ? p.cy.ew.ToString() : "(" + p.Text(shown) + ")";
-        if (e.df() && e.cy.ew == 1L && (e.cy.ex == 2L || (shown && (e.cy.ex == 3L || e.cy.ex == 4L))))
-            return "√∛∜"[(int)e.cy.ex - 2] + power;
+        Expression p = root.Base, e = root.Exponent;
+        string power = p.IsRational() && p.Coefficient.Denominator == 1L && p.Coefficient.Numerator >= 0L ? p.Coefficient.Numerator.ToString() : "(" + p.Text(shown) + ")";
+        if (e.IsRational() && e.Coefficient.Numerator == 1L && (e.Coefficient.Denominator == 2L || (shown && (e.Coefficient.Denominator == 3L || e.Coefficient.Denominator == 4L))))
+            return "√∛∜"[(int)e.Coefficient.Denominator - 2] + power;
         return Raised(power, e, shown);
     }
 
     private static string Raised(string power, Expression exponent, bool shown)
     {
-        bool whole = exponent.df() && exponent.cy.ex == 1L;
-        if (whole && exponent.cy.ew == 1L) return power;
+        bool whole = exponent.IsRational() && exponent.Coefficient.Denominator == 1L;
+        if (whole && exponent.Coefficient.Numerator == 1L) return power;
         string e = exponent.Text(shown);
         if (shown && whole)
         {
@@ -864,7 +865,7 @@ internal sealed class Expression
             foreach (char c in e) raised.Append(c == '-' ? '⁻' : "⁰¹²³⁴⁵⁶⁷⁸⁹"[c - '0']);
             return raised.ToString();
         }
-        return power + "^" + (whole && exponent.cy.ew > 0L ? e : "(" + e + ")");
+        return power + "^" + (whole && exponent.Coefficient.Numerator > 0L ? e : "(" + e + ")");
     }
     #endregion
 }

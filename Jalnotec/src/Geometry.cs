@@ -29,7 +29,7 @@ internal sealed class Point
         }
         if (comma < 0 || t[0] != '(' || t[t.Length - 1] != ')')
             throw new DomainException("点要写成(x,y)", text);
-        return new Point(Expression.dd(t.Substring(1, comma - 1)), Expression.dd(t.Substring(comma + 1, t.Length - comma - 2)));
+        return new Point(Expression.Parse(t.Substring(1, comma - 1)), Expression.Parse(t.Substring(comma + 1, t.Length - comma - 2)));
     }
 
     /// <summary>
@@ -37,12 +37,12 @@ internal sealed class Point
     /// </summary>
     internal static Expression dq(Point a, Point b)
     {
-        return ((a.dn - b.dn).kd(2L) + (a.dp - b.dp).kd(2L)).dg(2L);
+        return ((a.dn - b.dn).Pow(2L) + (a.dp - b.dp).Pow(2L)).Root(2L);
     }
 
     internal string dq()
     {
-        return "(" + dn.jz() + "," + dp.jz() + ")";
+        return "(" + dn.Describe() + "," + dp.Describe() + ")";
     }
 
     public override string ToString()
@@ -71,22 +71,22 @@ internal sealed class Curve
     internal static Curve ae(string text, char x, char y, int kind)
     {
         Equation equation = Equation.Parse(text);
-        equation.Operand.jy();
+        equation.Operand.Expand();
         Expression coefficient, rest;
         Equation.RemoveVariable(equation.Operand, y, out coefficient, out rest);
-        if (coefficient.cy.ew == 0L) throw new DomainException("不是" + y + "关于" + x + "的函数", text);
-        Curve curve = new Curve() { x = x, y = y, function = rest.ka() / coefficient };
+        if (coefficient.Coefficient.Numerator == 0L) throw new DomainException("不是" + y + "关于" + x + "的函数", text);
+        Curve curve = new Curve() { x = x, y = y, function = rest.Negate() / coefficient };
         curve.aa = new Expression(y) - curve.function;
         if (kind == 1 || kind == 2)
         {
             Expression a, b, c, d;
-            Equation.SplitByVariable(curve.function.jx(), x, out a, out b, out c, out d);
-            if ((a.cy.ew == 0L) != (kind == 1)) throw new DomainException(kind == 1 ? "不是直线" : "不是抛物线", text);
+            Equation.SplitByVariable(curve.function.Copy(), x, out a, out b, out c, out d);
+            if ((a.Coefficient.Numerator == 0L) != (kind == 1)) throw new DomainException(kind == 1 ? "不是直线" : "不是抛物线", text);
         }
         else if (kind == 3)
         {
             Expression k = curve.function * new Expression(x);
-            if (k.cy.ew == 0L || k.ToString().IndexOf(x) >= 0) throw new DomainException("不是反比例函数", text);
+            if (k.Coefficient.Numerator == 0L || k.ToString().IndexOf(x) >= 0) throw new DomainException("不是反比例函数", text);
             curve.aa = curve.aa * new Expression(x);
         }
         else if (kind != 0) throw new DomainException("不认识的曲线", text);
@@ -98,8 +98,8 @@ internal sealed class Curve
     /// </summary>
     internal void ae(Expression x0)
     {
-        function.dd(x, x0);
-        aa.dd(x, x0);
+        function.Substitute(x, x0);
+        aa.Substitute(x, x0);
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ internal sealed class Curve
     internal void ae(out Expression k, out Expression b)
     {
         Expression a, d;
-        Equation.SplitByVariable(function.jx(), x, out a, out k, out b, out d);
+        Equation.SplitByVariable(function.Copy(), x, out a, out k, out b, out d);
     }
 
     /// <summary>
@@ -117,13 +117,13 @@ internal sealed class Curve
     /// </summary>
     internal void ae(out Expression a, out Expression b, out Expression c, out Expression d)
     {
-        Equation.SplitByVariable(function.jx(), x, out a, out b, out c, out d);
+        Equation.SplitByVariable(function.Copy(), x, out a, out b, out c, out d);
         Expression t = new Expression(x);
         if ((a * t * t + b * t + c).CompareTo(function) != 0)
         {
-            a.ka();
-            b.ka();
-            c.ka();
+            a.Negate();
+            b.Negate();
+            c.Negate();
         }
     }
 
@@ -132,7 +132,7 @@ internal sealed class Curve
     /// </summary>
     internal static Point ae(Curve first, Curve second)
     {
-        Equation meeting = new Equation(first.function.jx(), second.function.jx());
+        Equation meeting = new Equation(first.function.Copy(), second.function.Copy());
         return first.At(meeting.Take(first.x));
     }
 
@@ -142,7 +142,7 @@ internal sealed class Curve
     internal static Point[] jw(Curve line, Curve curve)
     {
         Equation meeting = curve.jv();
-        meeting.Substitute(curve.y, line.function.jx());
+        meeting.Substitute(curve.y, line.function.Copy());
         Expression first, second;
         meeting.SplitRoots(curve.x, out first, out second);
         return new Point[] { line.At(first), line.At(second) };
@@ -151,18 +151,18 @@ internal sealed class Curve
     private Point At(Expression x0)
     {
         Curve copy = jv();
-        copy.ae(x0.jx());
+        copy.ae(x0.Copy());
         return new Point(x0, copy.function);
     }
 
     internal string ju()
     {
-        return y + Strings.Lookup(-1857878809) + function.jz();
+        return y + Strings.Lookup(-1857878809) + function.Describe();
     }
 
     internal Curve jv()
     {
-        return new Curve() { aa = aa.jx(), function = function.jx(), x = x, y = y };
+        return new Curve() { aa = aa.Copy(), function = function.Copy(), x = x, y = y };
     }
 
     public override string ToString()

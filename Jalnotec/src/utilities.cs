@@ -21,7 +21,7 @@ internal sealed class Equation
     private Equation(Expression left, Expression right, string relationText)
     {
         // Only the result of combining the two sides is stored in Operand.
-        left.df(right.ka());
+        left.Add(right.Negate());
         Operand = left;
         relation = relationText;
     }
@@ -31,7 +31,7 @@ internal sealed class Equation
     /// </summary>
     internal Equation(Expression left, Expression right)
     {
-        left.df(right.ka());
+        left.Add(right.Negate());
         Operand = left;
         relation = Strings.Lookup((-1857878809));
     }
@@ -120,37 +120,37 @@ internal sealed class Equation
                 }
             }
         }
-        return new Equation(Expression.dd(strArray[0]), Expression.dd(strArray[1]), relationText);
+        return new Equation(Expression.Parse(strArray[0]), Expression.Parse(strArray[1]), relationText);
     }
     /// <summary>
     /// Strips variable from every term that has it and returns the other terms combined with
-    /// Operand through dh. Throws DomainException when no term holds variable or an entry for it
-    /// fails cp.dd(1L). Operand is consumed.
+    /// Operand through DivideBy. Throws DomainException when no term holds variable or an entry for it
+    /// fails Exponent.EqualsInteger(1L). Operand is consumed.
     /// </summary>
     internal Expression Take(char variable)
     {
-        Operand.jy();
+        Operand.Expand();
         // Taken before any change so that error messages show the equation as it was given.
         string exp = Describe();
-        if (Operand.cy.ew == 0L) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
+        if (Operand.Coefficient.Numerator == 0L) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
 
-        if (Operand.db == null)
+        if (Operand.NumeratorTerms == null)
         {
-            if (Operand.cz == null)
+            if (Operand.Factors == null)
                 throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
 
-            // The scan stops at the first entry whose cn is greater than variable, so it relies on
-            // cz being ordered by cn.
-            foreach (Entry e in Operand.cz)
+            // The scan stops at the first entry whose Letter is greater than variable, so it relies on
+            // Factors being ordered by Letter.
+            foreach (Entry e in Operand.Factors)
             {
-                if (e.co == null)
+                if (e.Constant == null)
                 {
-                    if (e.cn == variable)
+                    if (e.Letter == variable)
                     {
-                        if (!(e.cp.dd(1L))) throw new DomainException(string.Format(Strings.Lookup((-1857872894)), variable));
+                        if (!(e.Exponent.EqualsInteger(1L))) throw new DomainException(string.Format(Strings.Lookup((-1857872894)), variable));
                         return new Expression(0L);
                     }
-                    else if (e.cn > variable)
+                    else if (e.Letter > variable)
                     {
                         throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
                     }
@@ -166,27 +166,27 @@ internal sealed class Equation
 
         // pos moves on only when the term stays. RemoveAt shifts the next term into pos, so
         // incrementing there would skip it.
-        for (int pos = 0; pos < Operand.db.Count; )
+        for (int pos = 0; pos < Operand.NumeratorTerms.Count; )
         {
-            Expression term = Operand.db[pos];
+            Expression term = Operand.NumeratorTerms[pos];
             found = false;
 
-            if (term.cz != null)
+            if (term.Factors != null)
             {
-                List<Entry> list = term.cz;
+                List<Entry> list = term.Factors;
 
                 for (int i = 0; i < list.Count; i++)
                 {
-                    if (list[i].co == null)
+                    if (list[i].Constant == null)
                     {
-                        if (list[i].cn == variable)
+                        if (list[i].Letter == variable)
                         {
-                            if (!(list[i].cp.dd(1L))) throw new DomainException(string.Format(Strings.Lookup((-1857872894)), variable));
+                            if (!(list[i].Exponent.EqualsInteger(1L))) throw new DomainException(string.Format(Strings.Lookup((-1857872894)), variable));
                             success = found = true;
                             list.RemoveAt(i);
                             break;
                         }
-                        else if (list[i].cn > variable)
+                        else if (list[i].Letter > variable)
                         {
                             break;
                         }
@@ -195,15 +195,15 @@ internal sealed class Equation
 
                 if (list.Count == 0)
                 {
-                    term.cz = null;
+                    term.Factors = null;
                 }
             }
 
-            // A term without variable gets ka() applied and moves from Operand.db to the result
+            // A term without variable gets Negate() applied and moves from Operand.NumeratorTerms to the result
             // list.
             if (!found)
             {
-                term.ka();
+                term.Negate();
 
                 if (retTmp == null)
                 {
@@ -211,7 +211,7 @@ internal sealed class Equation
                 }
                 retTmp.Add(term);
 
-                Operand.db.RemoveAt(pos);
+                Operand.NumeratorTerms.RemoveAt(pos);
             }
             else
             {
@@ -223,7 +223,7 @@ internal sealed class Equation
             throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
 
         // A single remaining term replaces the list wrapper.
-        if (Operand.db.Count == 1) Operand = Operand.db[0];
+        if (Operand.NumeratorTerms.Count == 1) Operand = Operand.NumeratorTerms[0];
 
         Expression ret;
         if (retTmp == null)
@@ -236,20 +236,20 @@ internal sealed class Equation
         }
         else
         {
-            // Several terms are wrapped as an Expression whose db is the list and whose dc holds
+            // Several terms are wrapped as an Expression whose NumeratorTerms is the list and whose DenominatorTerms holds
             // one Expression(1). The same shape is used for every multi-term result below.
             ret = new Expression();
-            ret.db = retTmp;
-            ret.dc = new List<Expression>();
-            ret.dc.Add(new Expression(1L));
+            ret.NumeratorTerms = retTmp;
+            ret.DenominatorTerms = new List<Expression>();
+            ret.DenominatorTerms.Add(new Expression(1L));
         }
-        ret.dh(Operand);
+        ret.DivideBy(Operand);
         return ret;
     }
 
     /// <summary>
     /// Gives the two roots from the quadratic, linear and constant parts. It throws only when the
-    /// discriminant passes df() and its cy.ew is negative.
+    /// discriminant passes IsRational() and its Coefficient.Numerator is negative.
     /// </summary>
     internal void SplitRoots(char variable, out Expression first, out Expression second)
     {
@@ -260,48 +260,48 @@ internal sealed class Equation
 
         this.SplitTerms(variable, out quadratic, out linear, out constant, out discriminant);
 
-        if (discriminant.df())
+        if (discriminant.IsRational())
         {
-            if (discriminant.cy.ew < 0L)
-                throw new DomainException(Strings.Lookup((-1857872851)), discriminant.jz());
+            if (discriminant.Coefficient.Numerator < 0L)
+                throw new DomainException(Strings.Lookup((-1857872851)), discriminant.Describe());
         }
 
-        Expression root = discriminant.dg(2L);
+        Expression root = discriminant.Root(2L);
 
-        linear.ka();
-        quadratic.kc(2L);
+        linear.Negate();
+        quadratic.MultiplyBy(2L);
         // plus is built before minus. minus uses linear and quadratic themselves rather than their
-        // jx() results, so keep this order.
-        Expression plus = linear.jx();
-        plus.df(root.jx());
-        plus.dh(quadratic.jx());
+        // Copy() results, so keep this order.
+        Expression plus = linear.Copy();
+        plus.Add(root.Copy());
+        plus.DivideBy(quadratic.Copy());
 
         Expression minus = linear;
-        minus.df(root.ka());
-        minus.dh(quadratic);
+        minus.Add(root.Negate());
+        minus.DivideBy(quadratic);
 
         first = plus;
         second = minus;
     }
 
     /// <summary>
-    /// Calls jy() on Operand and then splits it. Operand is left stripped of the variable entries.
+    /// Calls Expand() on Operand and then splits it. Operand is left stripped of the variable entries.
     /// </summary>
     internal void SplitTerms(char variable, out Expression quadratic, out Expression linear, out Expression constant, out Expression discriminant)
     {
-        Operand.jy();
+        Operand.Expand();
         SplitByVariable(Operand, variable, out quadratic, out linear, out constant, out discriminant);
     }
     /// <summary>
-    /// Sorts terms into quadratic, linear and constant by the cp of their variable entry. A cp that
-    /// passes df() with cy.ex 1 and cy.ew 1 is linear, and one with cy.ew 2 is quadratic. Any other
-    /// cp throws DomainException. Matched entries are removed from expression in place, and the
+    /// Sorts terms into quadratic, linear and constant by the Exponent of their variable entry. An Exponent that
+    /// passes IsRational() with Coefficient.Denominator 1 and Coefficient.Numerator 1 is linear, and one with Coefficient.Numerator 2 is quadratic. Any other
+    /// Exponent throws DomainException. Matched entries are removed from expression in place, and the
     /// outputs share its term objects.
     /// </summary>
     internal static void SplitByVariable(Expression expression, char variable, out Expression quadratic, out Expression linear, out Expression constant, out Expression discriminant)
     {
         // A zero expression gives four zero parts.
-        if (expression.cy.ew == 0L)
+        if (expression.Coefficient.Numerator == 0L)
         {
             quadratic = new Expression(0L);
             linear = new Expression(0L);
@@ -313,9 +313,9 @@ internal sealed class Equation
         int i;
         Entry entry;
 
-        if (expression.db == null)
+        if (expression.NumeratorTerms == null)
         {
-            if (expression.cz == null)
+            if (expression.Factors == null)
             {
                 quadratic = new Expression(0L);
                 linear = new Expression(0L);
@@ -324,31 +324,31 @@ internal sealed class Equation
                 return;
             }
 
-            for (i = 0; i < expression.cz.Count; i++)
+            for (i = 0; i < expression.Factors.Count; i++)
             {
-                entry = expression.cz[i];
-                if (entry.co == null)
+                entry = expression.Factors[i];
+                if (entry.Constant == null)
                 {
-                    if (entry.cn == variable)
+                    if (entry.Letter == variable)
                     {
                         // Only the first entry for variable is examined, because both paths leave
                         // the loop.
-                        if (entry.cp.cy.ex == 1L && entry.cp.df())
+                        if (entry.Exponent.Coefficient.Denominator == 1L && entry.Exponent.IsRational())
                         {
-                            if (entry.cp.cy.ew == 1L)
+                            if (entry.Exponent.Coefficient.Numerator == 1L)
                             {
-                                expression.cz.RemoveAt(i);
-                                if (expression.cz.Count == 0) expression.cz = null;
+                                expression.Factors.RemoveAt(i);
+                                if (expression.Factors.Count == 0) expression.Factors = null;
                                 linear = expression;
                                 quadratic = new Expression(0L);
                                 constant = new Expression(0L);
                                 discriminant = new Expression(0L);
                                 return;
                             }
-                            else if (entry.cp.cy.ew == 2L)
+                            else if (entry.Exponent.Coefficient.Numerator == 2L)
                             {
-                                expression.cz.RemoveAt(i);
-                                if (expression.cz.Count == 0) expression.cz = null;
+                                expression.Factors.RemoveAt(i);
+                                if (expression.Factors.Count == 0) expression.Factors = null;
                                 quadratic = expression;
                                 linear = new Expression(0L);
                                 constant = new Expression(0L);
@@ -358,7 +358,7 @@ internal sealed class Equation
                         }
                         throw new DomainException(variable + Strings.Lookup((-1857872776)));
                     }
-                    else if (entry.cn > variable)
+                    else if (entry.Letter > variable)
                     {
                         break;
                     }
@@ -376,30 +376,30 @@ internal sealed class Equation
         List<Expression> quadraticTerms = new List<Expression>();
         List<Expression> linearTerms = new List<Expression>();
 
-        // Same in-place walk as in Take. pos advances only for terms that stay in expression.db.
-        for (int pos = 0; pos < expression.db.Count; )
+        // Same in-place walk as in Take. pos advances only for terms that stay in expression.NumeratorTerms.
+        for (int pos = 0; pos < expression.NumeratorTerms.Count; )
         {
             matched = false; isLinear = false;
-            if (expression.db[pos].cz != null)
+            if (expression.NumeratorTerms[pos].Factors != null)
             {
-                List<Entry> list = expression.db[pos].cz;
+                List<Entry> list = expression.NumeratorTerms[pos].Factors;
 
                 for (int m = 0; m < list.Count; m++)
                 {
                     Entry item = list[m];
-                    if (item.co == null)
+                    if (item.Constant == null)
                     {
-                        if (item.cn == variable)
+                        if (item.Letter == variable)
                         {
-                            if (item.cp.cy.ex == 1L && item.cp.df())
+                            if (item.Exponent.Coefficient.Denominator == 1L && item.Exponent.IsRational())
                             {
-                                if (item.cp.cy.ew == 1L)
+                                if (item.Exponent.Coefficient.Numerator == 1L)
                                 {
                                     matched = isLinear = true;
                                     list.RemoveAt(m);
                                     break;
                                 }
-                                else if (item.cp.cy.ew == 2L)
+                                else if (item.Exponent.Coefficient.Numerator == 2L)
                                 {
                                     matched = true;
                                     list.RemoveAt(m);
@@ -408,7 +408,7 @@ internal sealed class Equation
                             }
                             throw new DomainException(variable + Strings.Lookup((-1857872489)));
                         }
-                        else if (item.cn > variable)
+                        else if (item.Letter > variable)
                         {
                             break;
                         }
@@ -417,7 +417,7 @@ internal sealed class Equation
 
                 if (list.Count == 0)
                 {
-                    expression.db[pos].cz = null;
+                    expression.NumeratorTerms[pos].Factors = null;
                 }
             }
 
@@ -425,14 +425,14 @@ internal sealed class Equation
             {
                 if (isLinear == true)
                 {
-                    linearTerms.Add(expression.db[pos]);
+                    linearTerms.Add(expression.NumeratorTerms[pos]);
                 }
                 else
                 {
-                    quadraticTerms.Add(expression.db[pos]);
+                    quadraticTerms.Add(expression.NumeratorTerms[pos]);
                 }
 
-                expression.db.RemoveAt(pos);
+                expression.NumeratorTerms.RemoveAt(pos);
             }
             else
             {
@@ -440,23 +440,23 @@ internal sealed class Equation
             }
         }
 
-        // What is left in expression.db is the constant part. It reuses that list rather than
+        // What is left in expression.NumeratorTerms is the constant part. It reuses that list rather than
         // copying it.
-        int cntA = expression.db.Count;
+        int cntA = expression.NumeratorTerms.Count;
         if (cntA == 0)
         {
             constant = new Expression(0L);
         }
         else if (cntA == 1)
         {
-            constant = expression.db[0];
+            constant = expression.NumeratorTerms[0];
         }
         else
         {
             constant = new Expression();
-            constant.db = expression.db;
-            constant.dc = new System.Collections.Generic.List<Expression>();
-            constant.dc.Add(new Expression(1L));
+            constant.NumeratorTerms = expression.NumeratorTerms;
+            constant.DenominatorTerms = new System.Collections.Generic.List<Expression>();
+            constant.DenominatorTerms.Add(new Expression(1L));
         }
 
         int cntx = quadraticTerms.Count;
@@ -471,9 +471,9 @@ internal sealed class Equation
         else
         {
             quadratic = new Expression();
-            quadratic.db = quadraticTerms;
-            quadratic.dc = new System.Collections.Generic.List<Expression>(1);
-            quadratic.dc.Add(new Expression(1L));
+            quadratic.NumeratorTerms = quadraticTerms;
+            quadratic.DenominatorTerms = new System.Collections.Generic.List<Expression>(1);
+            quadratic.DenominatorTerms.Add(new Expression(1L));
         }
 
         int cntac = linearTerms.Count;
@@ -488,33 +488,33 @@ internal sealed class Equation
         else
         {
             linear = new Expression();
-            linear.db = linearTerms;
-            linear.dc = new System.Collections.Generic.List<Expression>(1);
-            linear.dc.Add(new Expression(1L));
+            linear.NumeratorTerms = linearTerms;
+            linear.DenominatorTerms = new System.Collections.Generic.List<Expression>(1);
+            linear.DenominatorTerms.Add(new Expression(1L));
         }
 
         // Computed before the sign change below, so it uses the parts as found. For example
         // quadratic 1, linear -3 and constant 2 give 9 - 8 = 1.
         discriminant = linear * linear - new Expression(4L) * quadratic * constant;
-        // Applied only when quadratic is a single term. Its cy.ew becomes positive, and linear and
-        // constant get ka().
-        if (quadratic.db == null && quadratic.cy.ew < 0L)
+        // Applied only when quadratic is a single term. Its Coefficient.Numerator becomes positive, and linear and
+        // constant get Negate().
+        if (quadratic.NumeratorTerms == null && quadratic.Coefficient.Numerator < 0L)
         {
-            quadratic.cy.ew *= -1L;
+            quadratic.Coefficient.Numerator *= -1L;
 
-            linear.ka();
-            constant.ka();
+            linear.Negate();
+            constant.Negate();
         }
     }
 
     /// <summary>
     /// Two-way form of SplitByVariable: coefficient holds the terms whose variable entry passes
-    /// cp.dd(1L), and rest holds the others. Any other entry for variable throws. Matched entries
+    /// Exponent.EqualsInteger(1L), and rest holds the others. Any other entry for variable throws. Matched entries
     /// are removed from expression.
     /// </summary>
     internal static void RemoveVariable(Expression expression, char variable, out Expression coefficient, out Expression rest)
     {
-        if (expression.cy.ew == 0L)
+        if (expression.Coefficient.Numerator == 0L)
         {
             coefficient = new Expression(0L);
             rest = new Expression(0L);
@@ -524,32 +524,32 @@ internal sealed class Equation
         int i;
         Entry entry;
 
-        if (expression.db == null)
+        if (expression.NumeratorTerms == null)
         {
-            if (expression.cz == null)
+            if (expression.Factors == null)
             {
                 coefficient = new Expression(0L);
                 rest = expression;
                 return;
             }
 
-            for (i = 0; i < expression.cz.Count; i++)
+            for (i = 0; i < expression.Factors.Count; i++)
             {
-                entry = expression.cz[i];
-                if (entry.co == null)
+                entry = expression.Factors[i];
+                if (entry.Constant == null)
                 {
-                    if (entry.cn == variable)
+                    if (entry.Letter == variable)
                     {
-                        if (!(entry.cp.dd(1L)))
+                        if (!(entry.Exponent.EqualsInteger(1L)))
                             throw new DomainException(variable + Strings.Lookup((-1857872498)));
 
-                        expression.cz.RemoveAt(i);
-                        if (expression.cz.Count == 0) expression.cz = null;
+                        expression.Factors.RemoveAt(i);
+                        if (expression.Factors.Count == 0) expression.Factors = null;
                         coefficient = expression;
                         rest = new Expression(0L);
                         return;
                     }
-                    else if (entry.cn > variable)
+                    else if (entry.Letter > variable)
                     {
                         break;
                     }
@@ -564,28 +564,28 @@ internal sealed class Equation
 
         List<Expression> matchedTerms = new List<Expression>();
 
-        for (int pos = 0; pos < expression.db.Count; )
+        for (int pos = 0; pos < expression.NumeratorTerms.Count; )
         {
             matched = false;
-            if (expression.db[pos].cz != null)
+            if (expression.NumeratorTerms[pos].Factors != null)
             {
-                List<Entry> list = expression.db[pos].cz;
+                List<Entry> list = expression.NumeratorTerms[pos].Factors;
 
                 for (int m = 0; m < list.Count; m++)
                 {
                     Entry item = list[m];
-                    if (item.co == null)
+                    if (item.Constant == null)
                     {
-                        if (item.cn == variable)
+                        if (item.Letter == variable)
                         {
-                            if (!(item.cp.dd(1L)))
+                            if (!(item.Exponent.EqualsInteger(1L)))
                                 throw new DomainException(variable + Strings.Lookup((-1857872455)));
 
                             matched = true;
                             list.RemoveAt(m);
                             break;
                         }
-                        else if (item.cn > variable)
+                        else if (item.Letter > variable)
                         {
                             break;
                         }
@@ -594,14 +594,14 @@ internal sealed class Equation
 
                 if (list.Count == 0)
                 {
-                    expression.db[pos].cz = null;
+                    expression.NumeratorTerms[pos].Factors = null;
                 }
             }
 
             if (matched)
             {
-                matchedTerms.Add(expression.db[pos]);
-                expression.db.RemoveAt(pos);
+                matchedTerms.Add(expression.NumeratorTerms[pos]);
+                expression.NumeratorTerms.RemoveAt(pos);
             }
             else
             {
@@ -609,21 +609,21 @@ internal sealed class Equation
             }
         }
 
-        int cntA = expression.db.Count;
+        int cntA = expression.NumeratorTerms.Count;
         if (cntA == 0)
         {
             rest = new Expression(0L);
         }
         else if (cntA == 1)
         {
-            rest = expression.db[0];
+            rest = expression.NumeratorTerms[0];
         }
         else
         {
             rest = new Expression();
-            rest.db = expression.db;
-            rest.dc = new System.Collections.Generic.List<Expression>(1);
-            rest.dc.Add(new Expression(1L));
+            rest.NumeratorTerms = expression.NumeratorTerms;
+            rest.DenominatorTerms = new System.Collections.Generic.List<Expression>(1);
+            rest.DenominatorTerms.Add(new Expression(1L));
         }
 
         int cntx = matchedTerms.Count;
@@ -638,39 +638,39 @@ internal sealed class Equation
         else
         {
             coefficient = new Expression();
-            coefficient.db = matchedTerms;
-            coefficient.dc = new System.Collections.Generic.List<Expression>(1);
-            coefficient.dc.Add(new Expression(1L));
+            coefficient.NumeratorTerms = matchedTerms;
+            coefficient.DenominatorTerms = new System.Collections.Generic.List<Expression>(1);
+            coefficient.DenominatorTerms.Add(new Expression(1L));
         }
 
-        // The same single-term sign rule as in SplitByVariable, here applying ka() to rest only.
-        if (coefficient.db == null && coefficient.cy.ew < 0L)
+        // The same single-term sign rule as in SplitByVariable, here applying Negate() to rest only.
+        if (coefficient.NumeratorTerms == null && coefficient.Coefficient.Numerator < 0L)
         {
-            coefficient.cy.ew *= -1L;
-            rest.ka();
+            coefficient.Coefficient.Numerator *= -1L;
+            rest.Negate();
         }
     }
 
     /// <summary>
-    /// Isolates variable and returns a 1x2 array. Column 0 holds jz() text and column 1 holds
+    /// Isolates variable and returns a 1x2 array. Column 0 holds Describe() text and column 1 holds
     /// ToString() text. Operand is consumed and relation may be flipped.
     /// </summary>
     internal string[,] FormatSolution(char variable)
     {
-        Operand.jy();
+        Operand.Expand();
         string exp = Describe();
-        if (Operand.cy.ew == 0L) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
+        if (Operand.Coefficient.Numerator == 0L) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
 
-        if (Operand.db == null)
+        if (Operand.NumeratorTerms == null)
         {
-            if (Operand.cz == null)
+            if (Operand.Factors == null)
                 throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
 
-            foreach (Entry i in Operand.cz)
+            foreach (Entry i in Operand.Factors)
             {
-                if (i.co == null)
+                if (i.Constant == null)
                 {
-                    if (i.cn == variable)
+                    if (i.Letter == variable)
                     {
                         // With the default relation a lone term for variable gives the variable
                         // alone in both columns.
@@ -681,18 +681,18 @@ internal sealed class Equation
 
                         bool clean = true;
 
-                        bool unclean = Operand.cy.ew < 0L;
+                        bool unclean = Operand.Coefficient.Numerator < 0L;
 
-                        if (Operand.da != null)
+                        if (Operand.Roots != null)
                         {
-                            foreach (Pair shred in Operand.da)
+                            foreach (Pair shred in Operand.Roots)
                             {
-                                if (!(shred.dr.df() && shred.ds.df()))
+                                if (!(shred.Base.IsRational() && shred.Exponent.IsRational()))
                                 {
                                     clean = false;
                                     break;
                                 }
-                                else if (shred.ds.cy.ew < 0L)
+                                else if (shred.Exponent.Coefficient.Numerator < 0L)
                                 {
                                     if (unclean)
                                     {
@@ -703,13 +703,13 @@ internal sealed class Equation
                             }
                         }
 
-                        if (Operand.cz.Count > 1)
+                        if (Operand.Factors.Count > 1)
                         {
                             clean = false;
                         }
 
-                        // This form is used only when every Pair in da has dr and ds passing df()
-                        // and cz holds no other entry. Otherwise DomainException is thrown.
+                        // This form is used only when every Pair in Roots has Base and Exponent passing IsRational()
+                        // and Factors holds no other entry. Otherwise DomainException is thrown.
                         if (clean)
                         {
                             if (unclean) FlipRelation();
@@ -718,7 +718,7 @@ internal sealed class Equation
 
                         throw new DomainException(Strings.Lookup((-1857872419)) + variable + Strings.Lookup((-1857872434)), exp);
                     }
-                    else if (i.cn > variable)
+                    else if (i.Letter > variable)
                     {
                         throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
                     }
@@ -732,27 +732,27 @@ internal sealed class Equation
 
         List<Expression> retTmpForInject = new List<Expression>();
 
-        // Every occurrence of variable must carry the same cp under CompareTo, or DomainException
+        // Every occurrence of variable must carry the same Exponent under CompareTo, or DomainException
         // is thrown. exponent keeps the first one.
-        for (int pos = 0; pos < Operand.db.Count; )
+        for (int pos = 0; pos < Operand.NumeratorTerms.Count; )
         {
-            Expression term = Operand.db[pos];
+            Expression term = Operand.NumeratorTerms[pos];
             found = false;
-            if (term.cz != null)
+            if (term.Factors != null)
             {
-                List<Entry> list = term.cz;
+                List<Entry> list = term.Factors;
 
                 for (int k = 0; k < list.Count; k++)
                 {
-                    if (list[k].co == null)
+                    if (list[k].Constant == null)
                     {
-                        if (list[k].cn == variable)
+                        if (list[k].Letter == variable)
                         {
                             if (exponent == null)
                             {
-                                exponent = list[k].cp;
+                                exponent = list[k].Exponent;
                             }
-                            else if (exponent.CompareTo(list[k].cp) != 0)
+                            else if (exponent.CompareTo(list[k].Exponent) != 0)
                             {
                                 throw new DomainException(Strings.Lookup((-1857872617)), exp);
                             }
@@ -760,7 +760,7 @@ internal sealed class Equation
                             list.RemoveAt(k);
                             break;
                         }
-                        else if (list[k].cn > variable)
+                        else if (list[k].Letter > variable)
                         {
                             break;
                         }
@@ -769,18 +769,18 @@ internal sealed class Equation
 
                 if (list.Count == 0)
                 {
-                    term.cz = null;
+                    term.Factors = null;
                 }
             }
 
-            // Terms without variable are collected after ka(). They become the value the remaining
+            // Terms without variable are collected after Negate(). They become the value the remaining
             // Operand divides into.
             if (!found)
             {
-                term.ka();
+                term.Negate();
 
                 retTmpForInject.Add(term);
-                Operand.db.RemoveAt(pos);
+                Operand.NumeratorTerms.RemoveAt(pos);
             }
             else
             {
@@ -789,7 +789,7 @@ internal sealed class Equation
         }
 
         if (!anyFound) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
-        if (Operand.db.Count == 1) Operand = Operand.db[0];
+        if (Operand.NumeratorTerms.Count == 1) Operand = Operand.NumeratorTerms[0];
 
         Expression retInject;
         if (retTmpForInject.Count == 0)
@@ -803,46 +803,46 @@ internal sealed class Equation
         else
         {
             retInject = new Expression();
-            retInject.db = retTmpForInject;
-            retInject.dc = new System.Collections.Generic.List<Expression>();
-            retInject.dc.Add(new Expression(1L));
+            retInject.NumeratorTerms = retTmpForInject;
+            retInject.DenominatorTerms = new System.Collections.Generic.List<Expression>();
+            retInject.DenominatorTerms.Add(new Expression(1L));
         }
 
         bool error = false;
-        // Inequalities need Operand to pass dg(). When its cy.ew is negative the relation is
-        // flipped after dh, and the default relation never flips.
+        // Inequalities need Operand to pass IsConstant(). When its Coefficient.Numerator is negative the relation is
+        // flipped after DivideBy, and the default relation never flips.
         if (relation != Strings.Lookup((-1857878809)))
         {
-            if (!Operand.dg())
+            if (!Operand.IsConstant())
                 throw new DomainException(Strings.Lookup((-1857872419)) + variable + Strings.Lookup((-1857872434)), exp);
 
-            if (Operand.cy.ew < 0L)
+            if (Operand.Coefficient.Numerator < 0L)
                 error = true;
         }
 
         string denom, num;
         string[,] r = new string[1, 2];
 
-        retInject.dh(Operand);
+        retInject.DivideBy(Operand);
         if (error) FlipRelation();
         Expression number = new Expression();
         bool evenRoot = false;
         // exponent is not null here, because anyFound being true means it was set. An integer
         // exponent of 1 uses the value directly.
-        if (exponent.df() && exponent.cy.ex == 1L && exponent.cy.ew == 1L)
+        if (exponent.IsRational() && exponent.Coefficient.Denominator == 1L && exponent.Coefficient.Numerator == 1L)
         {
             number = retInject;
         }
         else
         {
             // An even integer exponent gives two-sided answers below.
-            if (exponent.df() && exponent.cy.ex == 1L && exponent.cy.ew % 2L == 0L)
+            if (exponent.IsRational() && exponent.Coefficient.Denominator == 1L && exponent.Coefficient.Numerator % 2L == 0L)
             {
                 evenRoot = true;
             }
-            number.dd(retInject, exponent);
+            number.AssignRoot(retInject, exponent);
         }
-        denom = number.jz();
+        denom = number.Describe();
         num = number.ToString();
         // Even exponent: the default relation gives two answers, a relation starting with '<'
         // gives a bounded range, and any other relation gives two outer ranges joined by a fixed
@@ -870,46 +870,46 @@ internal sealed class Equation
         }
         else
         {
-            r[0, 0] = variable + relation + number.jz();
+            r[0, 0] = variable + relation + number.Describe();
             r[0, 1] = variable + relation + number.ToString();
         }
         return r;
     }
 
     /// <summary>
-    /// Formats the solution of a quadratic equation or inequality as a 1x2 array with jz() text
+    /// Formats the solution of a quadratic equation or inequality as a 1x2 array with Describe() text
     /// first and ToString() text second. Operand is consumed.
     /// </summary>
     internal string[,] FormatRoots(char variable)
     {
         Expression quadratic, linear, constant, discriminant;
         this.SplitTerms(variable, out quadratic, out linear, out constant, out discriminant);
-        if (discriminant.df())
+        if (discriminant.IsRational())
         {
             // A negative discriminant is rejected here only for the default relation. Inequalities
             // reach the case checks further down.
-            if (discriminant.cy.ew < 0L && relation == Strings.Lookup((-1857878809)))
-                throw new DomainException(Strings.Lookup((-1857872851)), discriminant.jz());
+            if (discriminant.Coefficient.Numerator < 0L && relation == Strings.Lookup((-1857878809)))
+                throw new DomainException(Strings.Lookup((-1857872851)), discriminant.Describe());
         }
 
-        Expression root = discriminant.dg(2L);
+        Expression root = discriminant.Root(2L);
 
-        linear.ka();
-        quadratic.kc(2L);
-        Expression plus = linear.jx();
-        plus.df(root.jx());
-        plus.dh(quadratic.jx());
+        linear.Negate();
+        quadratic.MultiplyBy(2L);
+        Expression plus = linear.Copy();
+        plus.Add(root.Copy());
+        plus.DivideBy(quadratic.Copy());
 
         Expression minus = linear;
-        minus.df(root.ka());
-        minus.dh(quadratic);
+        minus.Add(root.Negate());
+        minus.DivideBy(quadratic);
 
         string[,] r = new string[1, 2];
         string plusDisplay, plusText, minusDisplay, minusText;
 
-        plusDisplay = plus.jz();
+        plusDisplay = plus.Describe();
         plusText = plus.ToString();
-        minusDisplay = minus.jz();
+        minusDisplay = minus.Describe();
         minusText = minus.ToString();
         r[0, 0] = variable + Strings.Lookup((-1857872524)) + plusDisplay + Strings.Lookup((-1857872514)) + variable + Strings.Lookup((-1857873261)) + minusDisplay;
         if (relation == Strings.Lookup((-1857878809)))
@@ -918,14 +918,14 @@ internal sealed class Equation
             return r;
         }
 
-        // Inequalities need quadratic to pass df(), because its sign picks the answer form.
-        if (!quadratic.df()) throw new DomainException(Strings.Lookup((-1857873265)), r[0, 0]);
+        // Inequalities need quadratic to pass IsRational(), because its sign picks the answer form.
+        if (!quadratic.IsRational()) throw new DomainException(Strings.Lookup((-1857873265)), r[0, 0]);
 
         // A zero discriminant gives one root. For the default relation or a one-character relation
         // this root is the answer, and the other sign and relation cases throw.
-        if (discriminant.cy.ew == 0L)
+        if (discriminant.Coefficient.Numerator == 0L)
         {
-            if (quadratic.cy.ew < 0L)
+            if (quadratic.Coefficient.Numerator < 0L)
             {
                 if (relation[0] == '>')
                     throw new DomainException(variable + Strings.Lookup((-1857873204)));
@@ -952,10 +952,10 @@ internal sealed class Equation
                     throw new DomainException(variable + Strings.Lookup((-1857873296)));
             }
         }
-        else if (discriminant.cy.ew < 0L)
+        else if (discriminant.Coefficient.Numerator < 0L)
         {
             // A negative discriminant never returns for an inequality. Only the message differs.
-            if (quadratic.cy.ew < 0L)
+            if (quadratic.Coefficient.Numerator < 0L)
             {
                 if (relation[0] == '>')
                     throw new DomainException(variable + Strings.Lookup((-1857873023)));
@@ -975,9 +975,9 @@ internal sealed class Equation
         string den = String.Empty;
         string numAlt = String.Empty;
         string denAlt = String.Empty;
-        // num takes the root whose cy compares greater and den takes the other. The range texts
+        // num takes the root whose Coefficient compares greater and den takes the other. The range texts
         // below rely on this order.
-        if (plus.cy > minus.cy)
+        if (plus.Coefficient > minus.Coefficient)
         {
             num = plusDisplay;
             denAlt = minusText;
@@ -994,7 +994,7 @@ internal sealed class Equation
 
         // Whether the answer is the range between the roots or the two outer ranges depends on
         // both the sign of quadratic and the relation.
-        if (quadratic.cy.ew < 0L)
+        if (quadratic.Coefficient.Numerator < 0L)
         {
             if (relation[0] == '>')
             {
@@ -1035,14 +1035,14 @@ internal sealed class Equation
 
     /// <summary>
     /// Solves two equations in variable and otherVariable. The result is 2x2: row 0 for variable
-    /// and row 1 for otherVariable, with jz() text in column 0 and ToString() text in column 1.
+    /// and row 1 for otherVariable, with Describe() text in column 0 and ToString() text in column 1.
     /// Both equations are changed.
     /// </summary>
     internal static string[,] SolveSystem(char variable, char otherVariable, Equation first, Equation second)
     {
-        first.Operand.jy();
+        first.Operand.Expand();
         Expression firstValue, secondValue;
-        // Copied after jy() and before Take, because Take strips first's Operand. The copy is used
+        // Copied after Expand() and before Take, because Take strips first's Operand. The copy is used
         // later to find variable.
         Equation copy = first.Copy();
         firstValue = first.Take(variable);
@@ -1051,31 +1051,31 @@ internal sealed class Equation
         // take.
         Equation combined = new Equation(firstValue, secondValue);
         Expression otherValue = combined.Take(otherVariable);
-        // Puts otherValue into the copy through dd before taking variable from it.
-        copy.Operand.dd(otherVariable, otherValue.jx());
+        // Puts otherValue into the copy through Substitute before taking variable from it.
+        copy.Operand.Substitute(otherVariable, otherValue.Copy());
         Expression value = copy.Take(variable);
         string[,] r = new string[2, 2];
-        r[0, 0] = value.jz();
-        r[1, 0] = otherValue.jz();
+        r[0, 0] = value.Describe();
+        r[1, 0] = otherValue.Describe();
         r[0, 1] = value.ToString();
         r[1, 1] = otherValue.ToString();
         return r;
     }
     /// <summary>
-    /// Gives a new Equation whose Operand is the jx() result of this one. relation is not set.
+    /// Gives a new Equation whose Operand is the Copy() result of this one. relation is not set.
     /// </summary>
     private Equation Copy()
     {
-        Expression operand = Operand.jx();
+        Expression operand = Operand.Copy();
         return new Equation() { Operand = operand };
     }
     internal void Substitute(char variable, Expression value)
     {
-        Operand.dd(variable, value);
+        Operand.Substitute(variable, value);
     }
     internal string Describe()
     {
-        return Operand.jz() + relation + Strings.Lookup((-1857872367));
+        return Operand.Describe() + relation + Strings.Lookup((-1857872367));
     }
     public override string ToString()
     {

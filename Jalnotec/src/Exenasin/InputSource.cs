@@ -28,7 +28,7 @@ namespace Exenasin
 
         internal InputSource(string text)
         {
-            formula = Expression.dd(text);
+            formula = Expression.Parse(text);
             foreach (char c in text)
             {
                 if (char.IsLetter(c) && c != 'π' && !letters.Contains(c)) letters.Add(c);
@@ -36,7 +36,7 @@ namespace Exenasin
             kt = letters.Count;
             qp = text;
             CS = letters.ConvertAll(c => c.ToString()).ToArray();
-            PS = formula.jz();
+            PS = formula.Describe();
         }
 
         /// <summary>
@@ -44,10 +44,10 @@ namespace Exenasin
         /// </summary>
         internal Expression rb(Expression[] values)
         {
-            Expression result = formula.jx();
+            Expression result = formula.Copy();
             for (int i = 0; i < kt; i++)
             {
-                result.dd(letters[i], values[i]);
+                result.Substitute(letters[i], values[i]);
             }
             return result;
         }

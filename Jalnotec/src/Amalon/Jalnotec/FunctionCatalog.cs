@@ -40,9 +40,9 @@ namespace Amalon.Jalnotec
 			spec.yu[0] = new ValueInputRule(Operators.ct);
 			spec.tt = delegate(string[] s)
 			{
-				Expression s2 = Expression.dd(s[0]);
+				Expression s2 = Expression.Parse(s[0]);
 				string[,] result = new string[1, 2];
-				result[0, 0] = s2.jz();
+				result[0, 0] = s2.Describe();
 				result[0, 1] = s2.ToString();
 				return result;
 			};
@@ -119,13 +119,13 @@ namespace Amalon.Jalnotec
 				Expression g4;
 				o1.SplitTerms(s[1][0], out g1, out g2, out g3, out g4);
 				string[,] result = new string[4, 2];
-				result[0, 0] = g1.jz();
+				result[0, 0] = g1.Describe();
 				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.jz();
+				result[1, 0] = g2.Describe();
 				result[1, 1] = g2.ToString();
-				result[2, 0] = g3.jz();
+				result[2, 0] = g3.Describe();
 				result[2, 1] = g3.ToString();
-				result[3, 0] = g4.jz();
+				result[3, 0] = g4.Describe();
 				result[3, 1] = g4.ToString();
 				return result;
 			};
@@ -148,7 +148,7 @@ namespace Amalon.Jalnotec
 				// that call while row 0 is read after it.
 				string a1 = c1.ju();
 				string a2 = c1.ToString();
-				c1.ae(Expression.dd(s[1]));
+				c1.ae(Expression.Parse(s[1]));
 				string[,] result = new string[2, 2];
 				result[0, 0] = c1.ju();
 				result[0, 1] = c1.ToString();
@@ -171,9 +171,9 @@ namespace Amalon.Jalnotec
 				Expression g2;
 				c1.ae(out g1, out g2);
 				string[,] result = new string[3, 2];
-				result[0, 0] = g1.jz();
+				result[0, 0] = g1.Describe();
 				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.jz();
+				result[1, 0] = g2.Describe();
 				result[1, 1] = g2.ToString();
 				result[2, 0] = c2.ju();
 				result[2, 1] = c2.ToString();
@@ -199,13 +199,13 @@ namespace Amalon.Jalnotec
 				Expression g4;
 				c1.ae(out g1, out g2, out g3, out g4);
 				string[,] result = new string[5, 2];
-				result[0, 0] = g1.jz();
+				result[0, 0] = g1.Describe();
 				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.jz();
+				result[1, 0] = g2.Describe();
 				result[1, 1] = g2.ToString();
-				result[2, 0] = g3.jz();
+				result[2, 0] = g3.Describe();
 				result[2, 1] = g3.ToString();
-				result[3, 0] = g4.jz();
+				result[3, 0] = g4.Describe();
 				result[3, 1] = g4.ToString();
 				result[4, 0] = a1;
 				result[4, 1] = a2;
@@ -336,12 +336,12 @@ namespace Amalon.Jalnotec
 			}
 			spec.tt = delegate(string[] s)
 			{
-				Expression s1 = Expression.dd(s[0]);
-				Expression s2 = Expression.dd(s[1]);
-				Expression s3 = Expression.dd(s[2]);
+				Expression s1 = Expression.Parse(s[0]);
+				Expression s2 = Expression.Parse(s[1]);
+				Expression s3 = Expression.Parse(s[2]);
 				Expression result = HeronArea(s1, s2, s3);
 				string[,] rr = new string[1, 2];
-				rr[0, 0] = result.jz();
+				rr[0, 0] = result.Describe();
 				rr[0, 1] = result.ToString();
 				return rr;
 			};
@@ -357,24 +357,24 @@ namespace Amalon.Jalnotec
 			}
 			spec.tt = delegate(string[] s)
 			{
-				Expression s1 = Expression.dd(s[0]);
-				Expression s2 = Expression.dd(s[1]);
-				Expression s3 = Expression.dd(s[2]);
+				Expression s1 = Expression.Parse(s[0]);
+				Expression s2 = Expression.Parse(s[1]);
+				Expression s3 = Expression.Parse(s[2]);
 				Expression result = HeronArea(s1, s2, s3);
-				// kc(2L) is applied to result before ga and gb are taken from it with jx(), and
-				// dh(s3) comes only after both of those calls.
-				result.kc(2L);
-				Expression ga = result.jx();
-				ga.dh(s1);
-				Expression gb = result.jx();
-				gb.dh(s2);
-				result.dh(s3);
+				// MultiplyBy(2L) is applied to result before ga and gb are taken from it with Copy(), and
+				// DivideBy(s3) comes only after both of those calls.
+				result.MultiplyBy(2L);
+				Expression ga = result.Copy();
+				ga.DivideBy(s1);
+				Expression gb = result.Copy();
+				gb.DivideBy(s2);
+				result.DivideBy(s3);
 				string[,] r = new string[3, 2];
-				r[0, 0] = ga.jz();
+				r[0, 0] = ga.Describe();
 				r[0, 1] = ga.ToString();
-				r[1, 0] = gb.jz();
+				r[1, 0] = gb.Describe();
 				r[1, 1] = gb.ToString();
-				r[2, 0] = result.jz();
+				r[2, 0] = result.Describe();
 				r[2, 1] = result.ToString();
 				return r;
 			};
@@ -390,13 +390,13 @@ namespace Amalon.Jalnotec
 			spec.yu[0] = new ValueInputRule(Operators.ct);
 			spec.tt = delegate(string[] s)
 			{
-				Expression f1 = Expression.dd(s[0]);
+				Expression f1 = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
 				// For radius 3, result1 = 3·π·2 = 6π.
 				Expression result1 = f1 * pi * 2L;
-				Expression result2 = f1.kd(2L) * pi;
-				string rk1 = result1.jz();
-				string rk2 = result2.jz();
+				Expression result2 = f1.Pow(2L) * pi;
+				string rk1 = result1.Describe();
+				string rk2 = result2.Describe();
 				// Only the display column is rewritten, and column 1 keeps the unaltered
 				// ToString() text. The same replacement is made on both rows so they read alike.
 				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
@@ -423,13 +423,13 @@ namespace Amalon.Jalnotec
 			}
 			spec.tt = delegate(string[] s)
 			{
-				Expression x = Expression.dd(s[0]);
-				Expression y = Expression.dd(s[1]);
-				Expression z = Expression.dd(s[2]);
-				z.df(2L);
+				Expression x = Expression.Parse(s[0]);
+				Expression y = Expression.Parse(s[1]);
+				Expression z = Expression.Parse(s[2]);
+				z.DivideBy(2L);
 				Expression matrix = (x + y) * z;
 				string[,] rr = new string[1, 2];
-				rr[0, 0] = matrix.jz();
+				rr[0, 0] = matrix.Describe();
 				rr[0, 1] = matrix.ToString();
 				return rr;
 			};
@@ -450,7 +450,7 @@ namespace Amalon.Jalnotec
 				Point j2 = Point.dq(s[1]);
 				Expression result = Point.dq(j1, j2);
 				string[,] r = new string[1, 2];
-				r[0, 0] = result.jz();
+				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
@@ -474,20 +474,20 @@ namespace Amalon.Jalnotec
 				Point j3 = Point.dq(s[2]);
 				// These six products expand the 3×3 determinant whose rows are (dn, dp, 1) for the
 				// three points, so swapping two points flips its sign. Points with (dn, dp) of (0,
-				// 0), (4, 0) and (0, 3) give 12 before the dd call.
+				// 0), (4, 0) and (0, 3) give 12 before the MultiplyBy call.
 				Expression matrix = j1.dn * j2.dp + j1.dp * j3.dn + j2.dn * j3.dp - j3.dn * j2.dp - j1.dn * j3.dp - j1.dp * j2.dn;
-				matrix.dd(new Fraction(1L, 2L));
+				matrix.MultiplyBy(new Fraction(1L, 2L));
 				string rk1;
 				string rk2;
-				if (matrix.dg())
+				if (matrix.IsConstant())
 				{
-					if (matrix.cy.ew < 0L) matrix.ka();
-					rk1 = matrix.jz();
+					if (matrix.Coefficient.Numerator < 0L) matrix.Negate();
+					rk1 = matrix.Describe();
 					rk2 = matrix.ToString();
 				}
 				else
 				{
-					rk1 = matrix.jz();
+					rk1 = matrix.Describe();
 					rk2 = matrix.ToString();
 					rk1 = Strings.Lookup(-1857878088) + rk1 + Strings.Lookup(-1857878088);
 					rk2 = Strings.Lookup(-1857878088) + rk2 + Strings.Lookup(-1857878088);
@@ -509,8 +509,8 @@ namespace Amalon.Jalnotec
 			{
 				Point p1 = Point.dq(s[0]);
 				Point p2 = Point.dq(s[1]);
-				p2.dn.kc(2L);
-				p2.dp.kc(2L);
+				p2.dn.MultiplyBy(2L);
+				p2.dp.MultiplyBy(2L);
 				Point result = new Point(p2.dn - p1.dn, p2.dp - p1.dp);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.dq();
@@ -535,11 +535,11 @@ namespace Amalon.Jalnotec
 				Expression k;
 				Expression b;
 				c1.ae(out k, out b);
-				// Both coordinates share the divisor k.kd(2L) + 1. With k = 1, b = 0, k.kd(2L)
+				// Both coordinates share the divisor k.Pow(2L) + 1. With k = 1, b = 0, k.Pow(2L)
 				// equal to 1 and p at (dn, dp) = (2, 0), x = 2·2/2 − 2 = 0 and y = 2·2/2 − 0 = 2,
 				// which is p mirrored in y = x.
-				Expression x = ((p.dn + k * p.dp - k * b) * 2L / (k.kd(2L) + 1L)) - p.dn;
-				Expression y = (k * p.dn + k.kd(2L) * p.dp + b) * 2L / (k.kd(2L) + 1L) - p.dp;
+				Expression x = ((p.dn + k * p.dp - k * b) * 2L / (k.Pow(2L) + 1L)) - p.dn;
+				Expression y = (k * p.dn + k.Pow(2L) * p.dp + b) * 2L / (k.Pow(2L) + 1L) - p.dp;
 				Point result = new Point(x, y);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.dq();
@@ -723,9 +723,9 @@ namespace Amalon.Jalnotec
 				// including inside longer names, and s[1] is placed between the two lookup strings
 				// before parsing. An empty s[2] makes String.Replace throw ArgumentException.
 				string expression = s[0].Replace(s[2], Strings.Lookup(-1857876315) + s[1] + Strings.Lookup(-1857876307));
-				Expression result = Expression.dd(expression);
+				Expression result = Expression.Parse(expression);
 				string[,] r = new string[1, 2];
-				r[0, 0] = result.jz();
+				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
@@ -760,13 +760,13 @@ namespace Amalon.Jalnotec
 			}
 			spec.tt = delegate(string[] s)
 			{
-				Expression x = Expression.dd(s[0]);
-				Expression y = Expression.dd(s[1]);
-				Expression z = Expression.dd(s[2]);
+				Expression x = Expression.Parse(s[0]);
+				Expression y = Expression.Parse(s[1]);
+				Expression z = Expression.Parse(s[2]);
 				// For plain numbers 1, 2 and 3 this is (2 + 3 + 6)·2 = 22.
 				Expression matrix = (x * y + x * z + y * z) * 2L;
 				string[,] rr = new string[1, 2];
-				rr[0, 0] = matrix.jz();
+				rr[0, 0] = matrix.Describe();
 				rr[0, 1] = matrix.ToString();
 				return rr;
 			};
@@ -779,12 +779,12 @@ namespace Amalon.Jalnotec
 			spec.yu[0] = new ValueInputRule(Operators.ct);
 			spec.tt = delegate(string[] s)
 			{
-				Expression f1 = Expression.dd(s[0]);
+				Expression f1 = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
-				Expression result1 = f1.kd(2L) * pi * 4L;
-				Expression result2 = f1.kd(3L) * pi * 4L / 3L;
-				string rk1 = result1.jz();
-				string rk2 = result2.jz();
+				Expression result1 = f1.Pow(2L) * pi * 4L;
+				Expression result2 = f1.Pow(3L) * pi * 4L / 3L;
+				string rk1 = result1.Describe();
+				string rk2 = result2.Describe();
 				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				string[,] rr = new string[2, 2];
@@ -804,15 +804,15 @@ namespace Amalon.Jalnotec
 			spec.yu[1] = new ValueInputRule(Operators.ct);
 			spec.tt = delegate(string[] s)
 			{
-				Expression f1 = Expression.dd(s[0]);
-				Expression f2 = Expression.dd(s[1]);
+				Expression f1 = Expression.Parse(s[0]);
+				Expression f2 = Expression.Parse(s[1]);
 				Expression pi = new Expression('π');
 				Expression result1 = f1 * pi * 2L;
-				Expression result2 = f1.kd(2L) * pi;
+				Expression result2 = f1.Pow(2L) * pi;
 				Expression result3 = result1 * f2 + result2 * 2L;
 				Expression result4 = result2 * f2;
-				string rk1 = result3.jz();
-				string rk2 = result4.jz();
+				string rk1 = result3.Describe();
+				string rk2 = result4.Describe();
 				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				string[,] rr = new string[2, 2];
@@ -836,7 +836,7 @@ namespace Amalon.Jalnotec
 			spec.tt = delegate(string[] s)
 			{
 				Equation od = Equation.Parse(s[0]);
-				od.Operand.jy();
+				od.Operand.Expand();
 				string[,] r = new string[1, 2];
 				r[0, 0] = od.Describe();
 				r[0, 1] = od.ToString();
@@ -863,11 +863,11 @@ namespace Amalon.Jalnotec
 				Expression[] gs = new Expression[xe.kt];
 				for (int i = 0; i < gs.Length; i++)
 				{
-					gs[i] = Expression.dd(s[i]);
+					gs[i] = Expression.Parse(s[i]);
 				}
 				Expression result = xe.rb(gs);
 				string[,] r = new string[1, 2];
-				r[0, 0] = result.jz();
+				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
@@ -900,7 +900,7 @@ namespace Amalon.Jalnotec
 			// takes its square root, 6.
 			Expression s = (s1 + s2 + s3) / 2L;
 			Expression result = s * (s - s1) * (s - s2) * (s - s3);
-			result = result.dg(2L);
+			result = result.Root(2L);
 			return result;
 		}
 	}
