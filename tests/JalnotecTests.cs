@@ -119,14 +119,14 @@ public class JalnotecTests
     FunctionSpec spec = (FunctionSpec)FunctionCatalog.CreateCircleAreaSpec();
     string[,] r = Run(spec, "3");
     Assert.Equal(new[] { "6π", "9π" }, new[] { r[0, 0], r[1, 0] });
-    spec.uo(true);
+    spec.SwitchDecimals(true);
     try
     {
       Assert.StartsWith("18.84", Run(spec, "3")[0, 0]);
     }
     finally
     {
-      spec.uo(false);
+      spec.SwitchDecimals(false);
     }
     Assert.Equal("9", Shown(FunctionCatalog.CreateSumProductSpec(), "2", "4", "3"));
     Assert.Equal("22", Shown(FunctionCatalog.CreateSumOfProductsSpec(), "1", "2", "3"));

@@ -765,12 +765,12 @@ internal sealed class Expression
 
     #region Text
     /// <summary>
-    /// The text shown: x², √, π and fractions; a number's decimal value when Options.dj is set.
+    /// The text shown: x², √, π and fractions; a number's decimal value when Options.ShowDecimals is set.
     /// </summary>
     internal string Describe()
     {
         Expression e = Normalized();
-        if (Options.dj && !e.HasUnknowns()) return e.Value().ToString(CultureInfo.InvariantCulture);
+        if (Options.ShowDecimals && !e.HasUnknowns()) return e.Value().ToString(CultureInfo.InvariantCulture);
         return e.Text(true);
     }
 

@@ -1,23 +1,23 @@
 using System;
 
 /// <summary>
-/// A point (dn, dp) of the plane.
+/// A point (X, Y) of the plane.
 /// </summary>
 internal sealed class Point
 {
-    internal Expression dn;
-    internal Expression dp;
+    internal Expression X;
+    internal Expression Y;
 
     internal Point(Expression x, Expression y)
     {
-        dn = x;
-        dp = y;
+        X = x;
+        Y = y;
     }
 
     /// <summary>
     /// Reads "(x,y)"; the comma that splits it is the one outside any inner bracket.
     /// </summary>
-    internal static Point dq(string text)
+    internal static Point Parse(string text)
     {
         string t = text.Trim();
         int depth = 0, comma = -1;
@@ -35,29 +35,29 @@ internal sealed class Point
     /// <summary>
     /// The distance between two points.
     /// </summary>
-    internal static Expression dq(Point a, Point b)
+    internal static Expression Distance(Point a, Point b)
     {
-        return ((a.dn - b.dn).Pow(2L) + (a.dp - b.dp).Pow(2L)).Root(2L);
+        return ((a.X - b.X).Pow(2L) + (a.Y - b.Y).Pow(2L)).Root(2L);
     }
 
-    internal string dq()
+    internal string Describe()
     {
-        return "(" + dn.Describe() + "," + dp.Describe() + ")";
+        return "(" + X.Describe() + "," + Y.Describe() + ")";
     }
 
     public override string ToString()
     {
-        return "(" + dn + "," + dp + ")";
+        return "(" + X + "," + Y + ")";
     }
 }
 
 /// <summary>
-/// A curve in the letters x and y, given as y = f(x): aa is its "= 0" side, y - f(x), or x·y - k
+/// A curve in the letters x and y, given as y = f(x): Operand is its "= 0" side, y - f(x), or x·y - k
 /// for y = k/x so that it stays a polynomial.
 /// </summary>
 internal sealed class Curve
 {
-    internal Expression aa;
+    internal Expression Operand;
     private Expression function;
     private char x;
     private char y;
@@ -68,7 +68,7 @@ internal sealed class Curve
     /// Parses text with Equation.Parse. kind 0 is any function y = f(x), 1 a line y = kx + b,
     /// 2 a parabola y = ax² + bx + c and 3 y = k/x; another shape throws DomainException.
     /// </summary>
-    internal static Curve ae(string text, char x, char y, int kind)
+    internal static Curve Parse(string text, char x, char y, int kind)
     {
         Equation equation = Equation.Parse(text);
         equation.Operand.Expand();
@@ -76,7 +76,7 @@ internal sealed class Curve
         Equation.RemoveVariable(equation.Operand, y, out coefficient, out rest);
         if (coefficient.Coefficient.Numerator == 0L) throw new DomainException("不是" + y + "关于" + x + "的函数", text);
         Curve curve = new Curve() { x = x, y = y, function = rest.Negate() / coefficient };
-        curve.aa = new Expression(y) - curve.function;
+        curve.Operand = new Expression(y) - curve.function;
         if (kind == 1 || kind == 2)
         {
             Expression a, b, c, d;
@@ -87,7 +87,7 @@ internal sealed class Curve
         {
             Expression k = curve.function * new Expression(x);
             if (k.Coefficient.Numerator == 0L || k.ToString().IndexOf(x) >= 0) throw new DomainException("不是反比例函数", text);
-            curve.aa = curve.aa * new Expression(x);
+            curve.Operand = curve.Operand * new Expression(x);
         }
         else if (kind != 0) throw new DomainException("不认识的曲线", text);
         return curve;
@@ -96,16 +96,16 @@ internal sealed class Curve
     /// <summary>
     /// Puts x0 in for x, in place: the function becomes its value there.
     /// </summary>
-    internal void ae(Expression x0)
+    internal void Substitute(Expression x0)
     {
         function.Substitute(x, x0);
-        aa.Substitute(x, x0);
+        Operand.Substitute(x, x0);
     }
 
     /// <summary>
     /// The slope and intercept of a line, as SplitByVariable gives them.
     /// </summary>
-    internal void ae(out Expression k, out Expression b)
+    internal void LineCoefficients(out Expression k, out Expression b)
     {
         Expression a, d;
         Equation.SplitByVariable(function.Copy(), x, out a, out k, out b, out d);
@@ -115,7 +115,7 @@ internal sealed class Curve
     /// a, b, c and the discriminant of a parabola y = ax² + bx + c. SplitByVariable makes a negative
     /// a positive, as an equation allows, so the signs are turned back when they were changed.
     /// </summary>
-    internal void ae(out Expression a, out Expression b, out Expression c, out Expression d)
+    internal void ParabolaCoefficients(out Expression a, out Expression b, out Expression c, out Expression d)
     {
         Equation.SplitByVariable(function.Copy(), x, out a, out b, out c, out d);
         Expression t = new Expression(x);
@@ -130,7 +130,7 @@ internal sealed class Curve
     /// <summary>
     /// Where two lines meet.
     /// </summary>
-    internal static Point ae(Curve first, Curve second)
+    internal static Point Intersection(Curve first, Curve second)
     {
         Equation meeting = new Equation(first.function.Copy(), second.function.Copy());
         return first.At(meeting.Take(first.x));
@@ -139,9 +139,9 @@ internal sealed class Curve
     /// <summary>
     /// The two points where a line meets a parabola or y = k/x.
     /// </summary>
-    internal static Point[] jw(Curve line, Curve curve)
+    internal static Point[] Intersections(Curve line, Curve curve)
     {
-        Equation meeting = curve.jv();
+        Equation meeting = curve.Copy();
         meeting.Substitute(curve.y, line.function.Copy());
         Expression first, second;
         meeting.SplitRoots(curve.x, out first, out second);
@@ -150,19 +150,19 @@ internal sealed class Curve
 
     private Point At(Expression x0)
     {
-        Curve copy = jv();
-        copy.ae(x0.Copy());
+        Curve copy = Copy();
+        copy.Substitute(x0.Copy());
         return new Point(x0, copy.function);
     }
 
-    internal string ju()
+    internal string Describe()
     {
         return y + Strings.Lookup(-1857878809) + function.Describe();
     }
 
-    internal Curve jv()
+    internal Curve Copy()
     {
-        return new Curve() { aa = aa.Copy(), function = function.Copy(), x = x, y = y };
+        return new Curve() { Operand = Operand.Copy(), function = function.Copy(), x = x, y = y };
     }
 
     public override string ToString()

@@ -1082,12 +1082,12 @@ internal sealed class Equation
         return Operand.ToString() + relation + Strings.Lookup((-1857872367));
     }
     /// <summary>
-    /// The Equation shares curve.aa, so Take or FormatSolution on it also changes the curve's
+    /// The Equation shares curve.Operand, so Take or FormatSolution on it also changes the curve's
     /// expression.
     /// </summary>
     public static implicit operator Equation(Curve curve)
     {
-        return new Equation() { Operand = curve.aa, relation = Strings.Lookup((-1857878809)) };
+        return new Equation() { Operand = curve.Operand, relation = Strings.Lookup((-1857878809)) };
     }
 }
 

@@ -12,19 +12,19 @@ namespace Exenasin
         /// <summary>
         /// The letters' count.
         /// </summary>
-        internal readonly int kt;
+        internal readonly int LetterCount;
         /// <summary>
         /// The formula as typed.
         /// </summary>
-        internal readonly string qp;
+        internal readonly string TypedText;
         /// <summary>
         /// The letters, one title per input.
         /// </summary>
-        internal readonly string[] CS;
+        internal readonly string[] LetterTitles;
         /// <summary>
         /// The formula as shown, the result's title.
         /// </summary>
-        internal readonly string PS;
+        internal readonly string ResultTitle;
 
         internal InputSource(string text)
         {
@@ -33,19 +33,19 @@ namespace Exenasin
             {
                 if (char.IsLetter(c) && c != 'π' && !letters.Contains(c)) letters.Add(c);
             }
-            kt = letters.Count;
-            qp = text;
-            CS = letters.ConvertAll(c => c.ToString()).ToArray();
-            PS = formula.Describe();
+            LetterCount = letters.Count;
+            TypedText = text;
+            LetterTitles = letters.ConvertAll(c => c.ToString()).ToArray();
+            ResultTitle = formula.Describe();
         }
 
         /// <summary>
         /// Puts the values in for the letters, in their order, and simplifies.
         /// </summary>
-        internal Expression rb(Expression[] values)
+        internal Expression Evaluate(Expression[] values)
         {
             Expression result = formula.Copy();
-            for (int i = 0; i < kt; i++)
+            for (int i = 0; i < LetterCount; i++)
             {
                 result.Substitute(letters[i], values[i]);
             }

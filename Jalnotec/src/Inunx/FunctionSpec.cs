@@ -13,7 +13,7 @@ namespace Inunx
         /// <summary>
         /// Numbers are shown by their decimal value.
         /// </summary>
-        internal static bool dj;
+        internal static bool ShowDecimals;
     }
 
     /// <summary>
@@ -25,23 +25,23 @@ namespace Inunx
         /// <summary>
         /// Plain numbers.
         /// </summary>
-        internal static readonly string cx = "0123456789./";
+        internal static readonly string Numbers = "0123456789./";
         /// <summary>
         /// Expressions, and comma-separated set items.
         /// </summary>
-        internal static readonly string ct = cx + "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZπ√+-*^()!, ";
+        internal static readonly string Expressions = Numbers + "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZπ√+-*^()!, ";
         /// <summary>
         /// Equations, and integers.
         /// </summary>
-        internal static readonly string cu = ct + Strings.Lookup(-1857878809);
+        internal static readonly string Equations = Expressions + Strings.Lookup(-1857878809);
         /// <summary>
         /// Inequalities.
         /// </summary>
-        internal static readonly string cv = ct + Strings.Lookup(-1857872691) + Strings.Lookup(-1857872651) + Strings.Lookup(-1857872643) + Strings.Lookup(-1857872666);
+        internal static readonly string Inequalities = Expressions + Strings.Lookup(-1857872691) + Strings.Lookup(-1857872651) + Strings.Lookup(-1857872643) + Strings.Lookup(-1857872666);
         /// <summary>
         /// Points "(x,y)".
         /// </summary>
-        internal static readonly string cw = ct;
+        internal static readonly string Points = Expressions;
     }
 
     /// <summary>
@@ -122,9 +122,9 @@ namespace Inunx
 
     internal sealed class FunctionSpec : FunctionBase
     {
-        internal ValueInputRule[] yu;
-        internal Func<string[], string[,]> tt;
-        internal BoolHandler uo;
+        internal ValueInputRule[] Rules;
+        internal Func<string[], string[,]> Calculate;
+        internal BoolHandler SwitchDecimals;
 
         /// <summary>
         /// titles holds one per input, then one per result row (rows + extraRows).
@@ -132,7 +132,7 @@ namespace Inunx
         internal FunctionSpec(int inputs, int letters, int rows, int extraRows, string hint, string[] titles)
             : base(inputs, letters, rows + extraRows, hint, titles)
         {
-            yu = new ValueInputRule[inputs];
+            Rules = new ValueInputRule[inputs];
         }
 
         /// <summary>
@@ -146,34 +146,34 @@ namespace Inunx
 
         protected override ValueInputRule Rule(int input)
         {
-            return yu[input];
+            return Rules[input];
         }
 
         internal override string[,] Run(string[] s)
         {
-            return tt(s);
+            return Calculate(s);
         }
     }
 
     internal sealed class TextFunctionSpec : FunctionBase
     {
-        internal TextInputRule[] af;
-        internal Func<string[], string[]> bb;
+        internal TextInputRule[] Rules;
+        internal Func<string[], string[]> Calculate;
 
         internal TextFunctionSpec(int inputs, int rows, string hint, string[] titles)
             : base(inputs, 0, rows, hint, titles)
         {
-            af = new TextInputRule[inputs];
+            Rules = new TextInputRule[inputs];
         }
 
         protected override ValueInputRule Rule(int input)
         {
-            return af[input];
+            return Rules[input];
         }
 
         internal override string[,] Run(string[] s)
         {
-            string[] texts = bb(s);
+            string[] texts = Calculate(s);
             string[,] rows = new string[texts.Length, 2];
             for (int i = 0; i < texts.Length; i++)
             {

@@ -24,9 +24,9 @@ namespace Amalon.Jalnotec
 		/// </summary>
 		private static void SetShowDecimals(bool x)
 		{
-			// Every spec passed through Finish or CreateFromSourceSpec gets this as its uo
-			// handler, so all of them write the same static Options.dj.
-			Options.dj = x;
+			// Every spec passed through Finish or CreateFromSourceSpec gets this as its SwitchDecimals
+			// handler, so all of them write the same static Options.ShowDecimals.
+			Options.ShowDecimals = x;
 		}
 		#endregion
 
@@ -37,8 +37,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876267), Strings.Lookup(-1857876288) };
 			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876235), titles);
-			spec.yu[0] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression s2 = Expression.Parse(s[0]);
 				string[,] result = new string[1, 2];
@@ -52,8 +52,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876458), Strings.Lookup(-1857876473) };
 			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876470), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				string[,] result = new string[1, 2];
@@ -67,8 +67,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876395), Strings.Lookup(-1857876414) };
 			spec = new FunctionSpec(1, 1, 1, 0, Strings.Lookup(-1857876363), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				// Only the first character of s[1] is passed on, and an empty s[1] throws
@@ -81,8 +81,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876046), Strings.Lookup(-1857876414) };
 			spec = new FunctionSpec(1, 1, 1, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				return o1.FormatRoots(s[1][0]);
@@ -93,9 +93,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876051), Strings.Lookup(-1857876014), Strings.Lookup(-1857876025), Strings.Lookup(-1857875978) };
 			spec = new FunctionSpec(2, 2, 2, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				Equation o2 = Equation.Parse(s[1]);
@@ -109,8 +109,8 @@ namespace Amalon.Jalnotec
 			// titles lists the input column first and then one entry per result row: 1 + 4 = 5,
 			// matching the four rows built below.
 			spec = new FunctionSpec(1, 1, 4, 0, Strings.Lookup(-1857876169), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				Expression g1;
@@ -137,20 +137,20 @@ namespace Amalon.Jalnotec
 			// Here 2 inputs plus 2 result rows make the 4 titles. The delegate also reads s[2] and
 			// s[3], single characters beyond the two checked inputs.
 			spec = new FunctionSpec(2, -2, 1, 1, Strings.Lookup(-1857876818), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				// As with the other curve builders, only the first character of s[2] and s[3] is
 				// used, and an empty field throws IndexOutOfRangeException.
-				Curve c1 = Curve.ae(s[0], s[2][0], s[3][0], 0);
-				// a1 and a2 are read before c1.ae(...) runs, so row 1 keeps the text from before
+				Curve c1 = Curve.Parse(s[0], s[2][0], s[3][0], 0);
+				// a1 and a2 are read before c1.Substitute(...) runs, so row 1 keeps the text from before
 				// that call while row 0 is read after it.
-				string a1 = c1.ju();
+				string a1 = c1.Describe();
 				string a2 = c1.ToString();
-				c1.ae(Expression.Parse(s[1]));
+				c1.Substitute(Expression.Parse(s[1]));
 				string[,] result = new string[2, 2];
-				result[0, 0] = c1.ju();
+				result[0, 0] = c1.Describe();
 				result[0, 1] = c1.ToString();
 				result[1, 0] = a1;
 				result[1, 1] = a2;
@@ -162,20 +162,20 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876752), Strings.Lookup(-1857875992), Strings.Lookup(-1857876801) };
 			spec = new FunctionSpec(1, -2, 2, 1, Strings.Lookup(-1857876741), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
-				Curve c1 = Curve.ae(s[0], s[1][0], s[2][0], 1);
-				Curve c2 = c1.jv();
+				Curve c1 = Curve.Parse(s[0], s[1][0], s[2][0], 1);
+				Curve c2 = c1.Copy();
 				Expression g1;
 				Expression g2;
-				c1.ae(out g1, out g2);
+				c1.LineCoefficients(out g1, out g2);
 				string[,] result = new string[3, 2];
 				result[0, 0] = g1.Describe();
 				result[0, 1] = g1.ToString();
 				result[1, 0] = g2.Describe();
 				result[1, 1] = g2.ToString();
-				result[2, 0] = c2.ju();
+				result[2, 0] = c2.Describe();
 				result[2, 1] = c2.ToString();
 				return result;
 			};
@@ -185,19 +185,19 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876982), Strings.Lookup(-1857875995), Strings.Lookup(-1857875992), Strings.Lookup(-1857876205), Strings.Lookup(-1857876218), Strings.Lookup(-1857876801) };
 			spec = new FunctionSpec(1, -2, 4, 1, Strings.Lookup(-1857876935), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
-				Curve c1 = Curve.ae(s[0], s[1][0], s[2][0], 2);
+				Curve c1 = Curve.Parse(s[0], s[1][0], s[2][0], 2);
 				// Same order as in CreateCurveSpec: the last row keeps the text read before
-				// c1.ae(out …).
-				string a1 = c1.ju();
+				// c1.ParabolaCoefficients(out …).
+				string a1 = c1.Describe();
 				string a2 = c1.ToString();
 				Expression g1;
 				Expression g2;
 				Expression g3;
 				Expression g4;
-				c1.ae(out g1, out g2, out g3, out g4);
+				c1.ParabolaCoefficients(out g1, out g2, out g3, out g4);
 				string[,] result = new string[5, 2];
 				result[0, 0] = g1.Describe();
 				result[0, 1] = g1.ToString();
@@ -217,19 +217,19 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876884), Strings.Lookup(-1857876579), Strings.Lookup(-1857876594) };
 			spec = new FunctionSpec(2, -2, 1, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				// Both curves are built from the same two characters, read once from s[2] and
 				// s[3].
 				char ch1 = s[2][0];
 				char ch2 = s[3][0];
-				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.ae(s[1], ch1, ch2, 1);
-				Point j1 = Curve.ae(c1, c2);
+				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.Parse(s[1], ch1, ch2, 1);
+				Point j1 = Curve.Intersection(c1, c2);
 				string[,] result = new string[1, 2];
-				result[0, 0] = j1.dq();
+				result[0, 0] = j1.Describe();
 				result[0, 1] = j1.ToString();
 				return result;
 			};
@@ -239,20 +239,20 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876982), Strings.Lookup(-1857876557), Strings.Lookup(-1857876574) };
 			spec = new FunctionSpec(2, -2, 2, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				char ch1 = s[2][0];
 				char ch2 = s[3][0];
-				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.ae(s[1], ch1, ch2, 2);
-				Point[] j1 = Curve.jw(c1, c2);
+				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.Parse(s[1], ch1, ch2, 2);
+				Point[] j1 = Curve.Intersections(c1, c2);
 				string[,] result = new string[2, 2];
-				// Both rows index j1 directly, so Curve.jw must return at least two points here.
-				result[0, 0] = j1[0].dq();
+				// Both rows index j1 directly, so Curve.Intersections must return at least two points here.
+				result[0, 0] = j1[0].Describe();
 				result[0, 1] = j1[0].ToString();
-				result[1, 0] = j1[1].dq();
+				result[1, 0] = j1[1].Describe();
 				result[1, 1] = j1[1].ToString();
 				return result;
 			};
@@ -262,19 +262,19 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876799), Strings.Lookup(-1857876527), Strings.Lookup(-1857876557), Strings.Lookup(-1857876574) };
 			spec = new FunctionSpec(2, -2, 2, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				char ch1 = s[2][0];
 				char ch2 = s[3][0];
-				Curve c1 = Curve.ae(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.ae(s[1], ch1, ch2, 3);
-				Point[] j1 = Curve.jw(c1, c2);
+				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
+				Curve c2 = Curve.Parse(s[1], ch1, ch2, 3);
+				Point[] j1 = Curve.Intersections(c1, c2);
 				string[,] result = new string[2, 2];
-				result[0, 0] = j1[0].dq();
+				result[0, 0] = j1[0].Describe();
 				result[0, 1] = j1[0].ToString();
-				result[1, 0] = j1[1].dq();
+				result[1, 0] = j1[1].Describe();
 				result[1, 1] = j1[1].ToString();
 				return result;
 			};
@@ -288,8 +288,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876538), Strings.Lookup(-1857876495) };
 			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857876506), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cv);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				string[,] result = new string[1, 2];
@@ -303,8 +303,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876733), Strings.Lookup(-1857876414) };
 			spec = new FunctionSpec(1, 1, 1, 0, Strings.Lookup(-1857876678), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cv);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				return o1.FormatSolution(s[1][0]);
@@ -315,8 +315,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876639), Strings.Lookup(-1857876414) };
 			spec = new FunctionSpec(1, 1, 1, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cv);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation o1 = Equation.Parse(s[0]);
 				return o1.FormatRoots(s[1][0]);
@@ -332,9 +332,9 @@ namespace Amalon.Jalnotec
 			spec = new FunctionSpec(3, 0, 1, 0, Strings.Lookup(-1857877286), titles);
 			for (int e = 0; e < 3; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.cx);
+				spec.Rules[e] = new ValueInputRule(Operators.Numbers);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression s1 = Expression.Parse(s[0]);
 				Expression s2 = Expression.Parse(s[1]);
@@ -353,9 +353,9 @@ namespace Amalon.Jalnotec
 			spec = new FunctionSpec(3, 0, 3, 0, Strings.Lookup(-1857877286), titles);
 			for (int e = 0; e < 3; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.cx);
+				spec.Rules[e] = new ValueInputRule(Operators.Numbers);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression s1 = Expression.Parse(s[0]);
 				Expression s2 = Expression.Parse(s[1]);
@@ -387,8 +387,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877422), Strings.Lookup(-1857877427), Strings.Lookup(-1857877380) };
 			spec = new FunctionSpec(1, 0, 2, 0, Strings.Lookup(-1857877405), titles);
-			spec.yu[0] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression f1 = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
@@ -419,9 +419,9 @@ namespace Amalon.Jalnotec
 			spec = new FunctionSpec(3, 0, 1, 0, null, titles);
 			for (int e = 0; e < 3; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.ct);
+				spec.Rules[e] = new ValueInputRule(Operators.Expressions);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression x = Expression.Parse(s[0]);
 				Expression y = Expression.Parse(s[1]);
@@ -442,13 +442,13 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877018), Strings.Lookup(-1857877015), Strings.Lookup(-1857877220) };
 			spec = new FunctionSpec(2, 0, 1, 0, Strings.Lookup(-1857877245), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cw);
-			spec.yu[1] = new ValueInputRule(Operators.cw);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Points);
+			spec.Rules[1] = new ValueInputRule(Operators.Points);
+			spec.Calculate = delegate(string[] s)
 			{
-				Point j1 = Point.dq(s[0]);
-				Point j2 = Point.dq(s[1]);
-				Expression result = Point.dq(j1, j2);
+				Point j1 = Point.Parse(s[0]);
+				Point j2 = Point.Parse(s[1]);
+				Expression result = Point.Distance(j1, j2);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
@@ -465,17 +465,17 @@ namespace Amalon.Jalnotec
 			spec = new FunctionSpec(3, 0, 1, 0, Strings.Lookup(-1857877245), titles);
 			for (int e = 0; e < 3; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.cw);
+				spec.Rules[e] = new ValueInputRule(Operators.Points);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
-				Point j1 = Point.dq(s[0]);
-				Point j2 = Point.dq(s[1]);
-				Point j3 = Point.dq(s[2]);
-				// These six products expand the 3×3 determinant whose rows are (dn, dp, 1) for the
-				// three points, so swapping two points flips its sign. Points with (dn, dp) of (0,
+				Point j1 = Point.Parse(s[0]);
+				Point j2 = Point.Parse(s[1]);
+				Point j3 = Point.Parse(s[2]);
+				// These six products expand the 3×3 determinant whose rows are (X, Y, 1) for the
+				// three points, so swapping two points flips its sign. Points with (X, Y) of (0,
 				// 0), (4, 0) and (0, 3) give 12 before the MultiplyBy call.
-				Expression matrix = j1.dn * j2.dp + j1.dp * j3.dn + j2.dn * j3.dp - j3.dn * j2.dp - j1.dn * j3.dp - j1.dp * j2.dn;
+				Expression matrix = j1.X * j2.Y + j1.Y * j3.X + j2.X * j3.Y - j3.X * j2.Y - j1.X * j3.Y - j1.Y * j2.X;
 				matrix.MultiplyBy(new Fraction(1L, 2L));
 				string rk1;
 				string rk2;
@@ -503,17 +503,17 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877018), Strings.Lookup(-1857877015), Strings.Lookup(-1857877126) };
 			spec = new FunctionSpec(2, 0, 1, 0, Strings.Lookup(-1857877245), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cw);
-			spec.yu[1] = new ValueInputRule(Operators.cw);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Points);
+			spec.Rules[1] = new ValueInputRule(Operators.Points);
+			spec.Calculate = delegate(string[] s)
 			{
-				Point p1 = Point.dq(s[0]);
-				Point p2 = Point.dq(s[1]);
-				p2.dn.MultiplyBy(2L);
-				p2.dp.MultiplyBy(2L);
-				Point result = new Point(p2.dn - p1.dn, p2.dp - p1.dp);
+				Point p1 = Point.Parse(s[0]);
+				Point p2 = Point.Parse(s[1]);
+				p2.X.MultiplyBy(2L);
+				p2.Y.MultiplyBy(2L);
+				Point result = new Point(p2.X - p1.X, p2.Y - p1.Y);
 				string[,] r = new string[1, 2];
-				r[0, 0] = result.dq();
+				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
@@ -526,23 +526,23 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877141), Strings.Lookup(-1857876799), Strings.Lookup(-1857877126) };
 			spec = new FunctionSpec(2, -2, 1, 0, Strings.Lookup(-1857877245), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cw);
-			spec.yu[1] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Points);
+			spec.Rules[1] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
-				Point p = Point.dq(s[0]);
-				Curve c1 = Curve.ae(s[1], s[2][0], s[3][0], 1);
+				Point p = Point.Parse(s[0]);
+				Curve c1 = Curve.Parse(s[1], s[2][0], s[3][0], 1);
 				Expression k;
 				Expression b;
-				c1.ae(out k, out b);
+				c1.LineCoefficients(out k, out b);
 				// Both coordinates share the divisor k.Pow(2L) + 1. With k = 1, b = 0, k.Pow(2L)
-				// equal to 1 and p at (dn, dp) = (2, 0), x = 2·2/2 − 2 = 0 and y = 2·2/2 − 0 = 2,
+				// equal to 1 and p at (X, Y) = (2, 0), x = 2·2/2 − 2 = 0 and y = 2·2/2 − 0 = 2,
 				// which is p mirrored in y = x.
-				Expression x = ((p.dn + k * p.dp - k * b) * 2L / (k.Pow(2L) + 1L)) - p.dn;
-				Expression y = (k * p.dn + k.Pow(2L) * p.dp + b) * 2L / (k.Pow(2L) + 1L) - p.dp;
+				Expression x = ((p.X + k * p.Y - k * b) * 2L / (k.Pow(2L) + 1L)) - p.X;
+				Expression y = (k * p.X + k.Pow(2L) * p.Y + b) * 2L / (k.Pow(2L) + 1L) - p.Y;
 				Point result = new Point(x, y);
 				string[,] r = new string[1, 2];
-				r[0, 0] = result.dq();
+				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
@@ -552,11 +552,11 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877860), Strings.Lookup(-1857877887), Strings.Lookup(-1857877834) };
 			// Text specs are returned directly rather than through Finish, so they never touch the
-			// shared spec field and get no uo handler.
+			// shared spec field and get no SwitchDecimals handler.
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
-			textSpec.af[0] = new TextInputRule(Operators.ct);
-			textSpec.af[1] = new TextInputRule(Operators.ct);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Expressions);
+			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				string r = MathUtil.Intersect(s[0], s[1]);
 				return new string[] { r };
@@ -567,9 +567,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877860), Strings.Lookup(-1857877887), Strings.Lookup(-1857877998) };
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
-			textSpec.af[0] = new TextInputRule(Operators.ct);
-			textSpec.af[1] = new TextInputRule(Operators.ct);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Expressions);
+			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				string r = MathUtil.Union(s[0], s[1]);
 				return new string[] { r };
@@ -580,9 +580,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857878011), Strings.Lookup(-1857878006), Strings.Lookup(-1857877953) };
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877831), titles);
-			textSpec.af[0] = new TextInputRule(Operators.ct);
-			textSpec.af[1] = new TextInputRule(Operators.ct);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Expressions);
+			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				string r = MathUtil.Subtract(s[0], s[1]);
 				return new string[] { r };
@@ -593,9 +593,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877982), Strings.Lookup(-1857877929), Strings.Lookup(-1857877948) };
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, null, titles);
-			textSpec.af[0] = new TextInputRule(Operators.cu);
-			textSpec.af[1] = new TextInputRule(Operators.cu);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Equations);
+			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				// long.Parse throws FormatException for non-numeric text and OverflowException
 				// outside the long range, before MathUtil is reached.
@@ -610,9 +610,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857877982), Strings.Lookup(-1857877929), Strings.Lookup(-1857877899) };
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, null, titles);
-			textSpec.af[0] = new TextInputRule(Operators.cu);
-			textSpec.af[1] = new TextInputRule(Operators.cu);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Equations);
+			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				long a1 = long.Parse(s[0]);
 				long a2 = long.Parse(s[1]);
@@ -630,9 +630,9 @@ namespace Amalon.Jalnotec
 			TextFunctionSpec textSpec = new TextFunctionSpec(3, 1, Strings.Lookup(-1857877550), titles);
 			for (int e = 0; e < 3; e++)
 			{
-				textSpec.af[e] = new TextInputRule(Operators.cu);
+				textSpec.Rules[e] = new TextInputRule(Operators.Equations);
 			}
-			textSpec.bb = delegate(string[] s)
+			textSpec.Calculate = delegate(string[] s)
 			{
 				int r1 = int.Parse(s[0]);
 				int r2 = int.Parse(s[1]);
@@ -667,9 +667,9 @@ namespace Amalon.Jalnotec
 			string[] titles = { Strings.Lookup(-1857877749), "除数", Strings.Lookup(-1857877702) };
 			var wie = Strings.Lookup(-1857877719);
 			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, wie, titles);
-			textSpec.af[0] = new TextInputRule(Operators.cu);
-			textSpec.af[1] = new TextInputRule(Operators.cu);
-			textSpec.bb = delegate(string[] s)
+			textSpec.Rules[0] = new TextInputRule(Operators.Equations);
+			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
+			textSpec.Calculate = delegate(string[] s)
 			{
 				int a1 = int.Parse(s[0]);
 				int a2 = int.Parse(s[1]);
@@ -715,9 +715,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876288), Strings.Lookup(-1857877684), Strings.Lookup(-1857877635) };
 			spec = new FunctionSpec(2, 3, 1, 0, Strings.Lookup(-1857877654), titles);
-			spec.yu[0] = new ValueInputRule(Operators.ct);
-			spec.yu[1] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
+			spec.Rules[1] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				// The substitution is plain text: every occurrence of s[2] in s[0] is replaced,
 				// including inside longer names, and s[1] is placed between the two lookup strings
@@ -735,9 +735,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876473), Strings.Lookup(-1857877684), Strings.Lookup(-1857878361) };
 			spec = new FunctionSpec(2, 3, 1, 0, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.yu[1] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Rules[1] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				// Same textual substitution as in CreateReplaceSpec, but the result is parsed as
 				// an Equation.
@@ -756,9 +756,9 @@ namespace Amalon.Jalnotec
 			spec = new FunctionSpec(3, 0, 1, 0, null, titles);
 			for (int e = 0; e < 3; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.ct);
+				spec.Rules[e] = new ValueInputRule(Operators.Expressions);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression x = Expression.Parse(s[0]);
 				Expression y = Expression.Parse(s[1]);
@@ -776,8 +776,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857878510), Strings.Lookup(-1857878527), Strings.Lookup(-1857878478) };
 			spec = new FunctionSpec(1, 0, 1, 1, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression f1 = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
@@ -800,9 +800,9 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857878495), Strings.Lookup(-1857878446), Strings.Lookup(-1857878451), Strings.Lookup(-1857878408) };
 			spec = new FunctionSpec(2, 0, 1, 1, null, titles);
-			spec.yu[0] = new ValueInputRule(Operators.ct);
-			spec.yu[1] = new ValueInputRule(Operators.ct);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
+			spec.Rules[1] = new ValueInputRule(Operators.Expressions);
+			spec.Calculate = delegate(string[] s)
 			{
 				Expression f1 = Expression.Parse(s[0]);
 				Expression f2 = Expression.Parse(s[1]);
@@ -832,8 +832,8 @@ namespace Amalon.Jalnotec
 		{
 			string[] titles = { Strings.Lookup(-1857876473), Strings.Lookup(-1857876473) };
 			spec = new FunctionSpec(1, 0, 1, 0, Strings.Lookup(-1857878423), titles);
-			spec.yu[0] = new ValueInputRule(Operators.cu);
-			spec.tt = delegate(string[] s)
+			spec.Rules[0] = new ValueInputRule(Operators.Equations);
+			spec.Calculate = delegate(string[] s)
 			{
 				Equation od = Equation.Parse(s[0]);
 				od.Operand.Expand();
@@ -849,29 +849,29 @@ namespace Amalon.Jalnotec
 
 		public static FunctionSpec CreateFromSourceSpec(Exenasin.InputSource xe)
 		{
-			// This builder also writes the shared spec field, but it sets uo itself and returns
+			// This builder also writes the shared spec field, but it sets SwitchDecimals itself and returns
 			// spec without Finish.
-			spec = new FunctionSpec(xe.kt, xe.qp, xe.CS, xe.PS);
-			for (int e = 0; e < xe.kt; e++)
+			spec = new FunctionSpec(xe.LetterCount, xe.TypedText, xe.LetterTitles, xe.ResultTitle);
+			for (int e = 0; e < xe.LetterCount; e++)
 			{
-				spec.yu[e] = new ValueInputRule(Operators.ct);
+				spec.Rules[e] = new ValueInputRule(Operators.Expressions);
 			}
-			spec.tt = delegate(string[] s)
+			spec.Calculate = delegate(string[] s)
 			{
-				// Only the first xe.kt strings are parsed, one per input rule set above. With
-				// xe.kt of 0 the delegate passes an empty array to xe.rb.
-				Expression[] gs = new Expression[xe.kt];
+				// Only the first xe.LetterCount strings are parsed, one per input rule set above. With
+				// xe.LetterCount of 0 the delegate passes an empty array to xe.Evaluate.
+				Expression[] gs = new Expression[xe.LetterCount];
 				for (int i = 0; i < gs.Length; i++)
 				{
 					gs[i] = Expression.Parse(s[i]);
 				}
-				Expression result = xe.rb(gs);
+				Expression result = xe.Evaluate(gs);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
 				return r;
 			};
-			spec.uo = new BoolHandler(SetShowDecimals);
+			spec.SwitchDecimals = new BoolHandler(SetShowDecimals);
 			return spec;
 		}
 
@@ -885,7 +885,7 @@ namespace Amalon.Jalnotec
 			// Every FunctionSpec builder stores into the shared static spec field and ends here,
 			// so Finish returns whatever spec holds at that moment. A builder must assign spec
 			// before calling Finish, and no other builder may run in between.
-			spec.uo = new BoolHandler(SetShowDecimals);
+			spec.SwitchDecimals = new BoolHandler(SetShowDecimals);
 			return spec;
 		}
 		#endregion

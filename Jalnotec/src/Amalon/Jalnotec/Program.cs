@@ -131,8 +131,8 @@ namespace Amalon.Jalnotec
 			FunctionSpec values = spec as FunctionSpec;
 			if (values != null)
 			{
-				CheckBox decimals = new CheckBox() { Text = "显示小数", Checked = Options.dj, ForeColor = Color.White };
-				decimals.CheckedChanged += delegate { values.uo(decimals.Checked); };
+				CheckBox decimals = new CheckBox() { Text = "显示小数", Checked = Options.ShowDecimals, ForeColor = Color.White };
+				decimals.CheckedChanged += delegate { values.SwitchDecimals(decimals.Checked); };
 				Add(decimals, null);
 			}
 			Add(status, null);
