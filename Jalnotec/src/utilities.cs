@@ -685,14 +685,14 @@ internal sealed class Equation
 
                         if (Operand.Roots != null)
                         {
-                            foreach (Pair shred in Operand.Roots)
+                            foreach (Pair power in Operand.Roots)
                             {
-                                if (!(shred.Base.IsRational() && shred.Exponent.IsRational()))
+                                if (!(power.Base.IsRational() && power.Exponent.IsRational()))
                                 {
                                     clean = false;
                                     break;
                                 }
-                                else if (shred.Exponent.Coefficient.Numerator < 0L)
+                                else if (power.Exponent.Coefficient.Numerator < 0L)
                                 {
                                     if (unclean)
                                     {
@@ -730,7 +730,7 @@ internal sealed class Equation
         bool found, anyFound = false;
         Expression exponent = null;
 
-        List<Expression> retTmpForInject = new List<Expression>();
+        List<Expression> otherTerms = new List<Expression>();
 
         // Every occurrence of variable must carry the same Exponent under CompareTo, or DomainException
         // is thrown. exponent keeps the first one.
@@ -779,7 +779,7 @@ internal sealed class Equation
             {
                 term.Negate();
 
-                retTmpForInject.Add(term);
+                otherTerms.Add(term);
                 Operand.NumeratorTerms.RemoveAt(pos);
             }
             else
@@ -791,24 +791,24 @@ internal sealed class Equation
         if (!anyFound) throw new DomainException(Strings.Lookup((-1857872657)) + variable, exp);
         if (Operand.NumeratorTerms.Count == 1) Operand = Operand.NumeratorTerms[0];
 
-        Expression retInject;
-        if (retTmpForInject.Count == 0)
+        Expression isolated;
+        if (otherTerms.Count == 0)
         {
-            retInject = new Expression(0L);
+            isolated = new Expression(0L);
         }
-        else if (retTmpForInject.Count == 1)
+        else if (otherTerms.Count == 1)
         {
-            retInject = retTmpForInject[0];
+            isolated = otherTerms[0];
         }
         else
         {
-            retInject = new Expression();
-            retInject.NumeratorTerms = retTmpForInject;
-            retInject.DenominatorTerms = new System.Collections.Generic.List<Expression>();
-            retInject.DenominatorTerms.Add(new Expression(1L));
+            isolated = new Expression();
+            isolated.NumeratorTerms = otherTerms;
+            isolated.DenominatorTerms = new System.Collections.Generic.List<Expression>();
+            isolated.DenominatorTerms.Add(new Expression(1L));
         }
 
-        bool error = false;
+        bool flip = false;
         // Inequalities need Operand to pass IsConstant(). When its Coefficient.Numerator is negative the relation is
         // flipped after DivideBy, and the default relation never flips.
         if (relation != Strings.Lookup((-1857878809)))
@@ -817,21 +817,21 @@ internal sealed class Equation
                 throw new DomainException(Strings.Lookup((-1857872419)) + variable + Strings.Lookup((-1857872434)), exp);
 
             if (Operand.Coefficient.Numerator < 0L)
-                error = true;
+                flip = true;
         }
 
-        string denom, num;
+        string shownText, plainText;
         string[,] r = new string[1, 2];
 
-        retInject.DivideBy(Operand);
-        if (error) FlipRelation();
+        isolated.DivideBy(Operand);
+        if (flip) FlipRelation();
         Expression number = new Expression();
         bool evenRoot = false;
         // exponent is not null here, because anyFound being true means it was set. An integer
         // exponent of 1 uses the value directly.
         if (exponent.IsRational() && exponent.Coefficient.Denominator == 1L && exponent.Coefficient.Numerator == 1L)
         {
-            number = retInject;
+            number = isolated;
         }
         else
         {
@@ -840,10 +840,10 @@ internal sealed class Equation
             {
                 evenRoot = true;
             }
-            number.AssignRoot(retInject, exponent);
+            number.AssignRoot(isolated, exponent);
         }
-        denom = number.Describe();
-        num = number.ToString();
+        shownText = number.Describe();
+        plainText = number.ToString();
         // Even exponent: the default relation gives two answers, a relation starting with '<'
         // gives a bounded range, and any other relation gives two outer ranges joined by a fixed
         // text.
@@ -851,21 +851,21 @@ internal sealed class Equation
         {
             if (relation == Strings.Lookup((-1857878809)))
             {
-                r[0, 0] = variable + relation + Strings.Lookup((-1857872604)) + denom;
-                r[0, 1] = variable + relation + Strings.Lookup((-1857872593)) + num;
+                r[0, 0] = variable + relation + Strings.Lookup((-1857872604)) + shownText;
+                r[0, 1] = variable + relation + Strings.Lookup((-1857872593)) + plainText;
             }
             else if (relation[0] == '<')
             {
-                r[0, 0] = Strings.Lookup((-1857872359)) + denom + relation + variable + relation + denom;
-                r[0, 1] = Strings.Lookup((-1857872359)) + num + relation + variable + relation + num;
+                r[0, 0] = Strings.Lookup((-1857872359)) + shownText + relation + variable + relation + shownText;
+                r[0, 1] = Strings.Lookup((-1857872359)) + plainText + relation + variable + relation + plainText;
             }
             else
             {
                 // The one-character relation pairs with one opposite and the two-character one
                 // with the other.
                 string opposite = (relation.Length == 1 ? Strings.Lookup((-1857872651)) : Strings.Lookup((-1857872666)));
-                r[0, 0] = variable + opposite + Strings.Lookup((-1857872359)) + denom + Strings.Lookup((-1857872560)) + variable + relation + denom;
-                r[0, 1] = variable + opposite + Strings.Lookup((-1857872359)) + num + Strings.Lookup((-1857872560)) + variable + relation + num;
+                r[0, 0] = variable + opposite + Strings.Lookup((-1857872359)) + shownText + Strings.Lookup((-1857872560)) + variable + relation + shownText;
+                r[0, 1] = variable + opposite + Strings.Lookup((-1857872359)) + plainText + Strings.Lookup((-1857872560)) + variable + relation + plainText;
             }
         }
         else
@@ -971,25 +971,25 @@ internal sealed class Equation
             }
         }
 
-        string num = String.Empty;
-        string den = String.Empty;
-        string numAlt = String.Empty;
-        string denAlt = String.Empty;
-        // num takes the root whose Coefficient compares greater and den takes the other. The range texts
+        string largerRoot = String.Empty;
+        string smallerRoot = String.Empty;
+        string largerText = String.Empty;
+        string smallerText = String.Empty;
+        // largerRoot takes the root whose Coefficient compares greater and smallerRoot takes the other. The range texts
         // below rely on this order.
         if (plus.Coefficient > minus.Coefficient)
         {
-            num = plusDisplay;
-            denAlt = minusText;
-            den = minusDisplay;
-            numAlt = plusText;
+            largerRoot = plusDisplay;
+            smallerText = minusText;
+            smallerRoot = minusDisplay;
+            largerText = plusText;
         }
         else
         {
-            num = minusDisplay;
-            denAlt = plusText;
-            den = plusDisplay;
-            numAlt = minusText;
+            largerRoot = minusDisplay;
+            smallerText = plusText;
+            smallerRoot = plusDisplay;
+            largerText = minusText;
         }
 
         // Whether the answer is the range between the roots or the two outer ranges depends on
@@ -998,36 +998,36 @@ internal sealed class Equation
         {
             if (relation[0] == '>')
             {
-                r[0, 0] = num + relation + variable + relation + den;
-                r[0, 1] = numAlt + relation + variable + relation + denAlt;
+                r[0, 0] = largerRoot + relation + variable + relation + smallerRoot;
+                r[0, 1] = largerText + relation + variable + relation + smallerText;
             }
             else if (relation.Length == 1)
             {
-                r[0, 0] = variable + Strings.Lookup((-1857872651)) + den + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872691)) + num;
-                r[0, 1] = variable + Strings.Lookup((-1857872651)) + denAlt + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872691)) + numAlt;
+                r[0, 0] = variable + Strings.Lookup((-1857872651)) + smallerRoot + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872691)) + largerRoot;
+                r[0, 1] = variable + Strings.Lookup((-1857872651)) + smallerText + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872691)) + largerText;
             }
             else
             {
-                r[0, 0] = variable + Strings.Lookup((-1857872666)) + den + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872643)) + num;
-                r[0, 1] = variable + Strings.Lookup((-1857872666)) + denAlt + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872643)) + numAlt;
+                r[0, 0] = variable + Strings.Lookup((-1857872666)) + smallerRoot + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872643)) + largerRoot;
+                r[0, 1] = variable + Strings.Lookup((-1857872666)) + smallerText + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872643)) + largerText;
             }
         }
         else
         {
             if (relation[0] == '<')
             {
-                r[0, 0] = den + relation + variable + relation + num;
-                r[0, 1] = denAlt + relation + variable + relation + numAlt;
+                r[0, 0] = smallerRoot + relation + variable + relation + largerRoot;
+                r[0, 1] = smallerText + relation + variable + relation + largerText;
             }
             else if (relation.Length == 1)
             {
-                r[0, 0] = variable + Strings.Lookup((-1857872651)) + den + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872691)) + num;
-                r[0, 1] = variable + Strings.Lookup((-1857872651)) + denAlt + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872691)) + numAlt;
+                r[0, 0] = variable + Strings.Lookup((-1857872651)) + smallerRoot + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872691)) + largerRoot;
+                r[0, 1] = variable + Strings.Lookup((-1857872651)) + smallerText + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872691)) + largerText;
             }
             else
             {
-                r[0, 0] = variable + Strings.Lookup((-1857872666)) + den + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872643)) + num;
-                r[0, 1] = variable + Strings.Lookup((-1857872666)) + denAlt + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872643)) + numAlt;
+                r[0, 0] = variable + Strings.Lookup((-1857872666)) + smallerRoot + Strings.Lookup((-1857872560)) + variable + Strings.Lookup((-1857872643)) + largerRoot;
+                r[0, 1] = variable + Strings.Lookup((-1857872666)) + smallerText + Strings.Lookup((-1857873275)) + variable + Strings.Lookup((-1857872643)) + largerText;
             }
         }
         return r;
@@ -1207,7 +1207,7 @@ internal static class MathUtil
 
         int c, lenA = arrA.Length;
         int lenS = arrS.Length;
-        string er = null;
+        string common = null;
         while (i < lenA && j < lenS)
         {
             c = String.Compare(arrA[i], arrS[j]);
@@ -1221,16 +1221,16 @@ internal static class MathUtil
                 j++;
                 continue;
             }
-            if (er != null)
-                er += Strings.Lookup((-1857879964)) + arrA[i];
+            if (common != null)
+                common += Strings.Lookup((-1857879964)) + arrA[i];
             else
-                er = arrA[i];
+                common = arrA[i];
             i++;
             j++;
         }
-        if (er == null)
+        if (common == null)
             return Strings.Lookup((-1857873107));
-        return er;
+        return common;
     }
 
     /// <summary>
@@ -1255,7 +1255,7 @@ internal static class MathUtil
         }
 
         int lenA = arrA.Length, lenS = arrS.Length;
-        string er = null;
+        string difference = null;
         string exception = Strings.Lookup((-1857873072));
 
         // After removing duplicates, second cannot be a subset if it has more items.
@@ -1272,10 +1272,10 @@ internal static class MathUtil
                 throw new DomainException(exception);
             else if (j > 0)
             {
-                if (er != null)
-                    er += Strings.Lookup((-1857879964)) + arrA[k];
+                if (difference != null)
+                    difference += Strings.Lookup((-1857879964)) + arrA[k];
                 else
-                    er += arrA[k];
+                    difference += arrA[k];
                 k++;
             }
             else
@@ -1287,15 +1287,15 @@ internal static class MathUtil
         // Items of first after second's last match are kept.
         while (k < lenA)
         {
-            if (er != null)
-                er += Strings.Lookup((-1857879964)) + arrA[k];
+            if (difference != null)
+                difference += Strings.Lookup((-1857879964)) + arrA[k];
             else
-                er += arrA[k];
+                difference += arrA[k];
             k++;
         }
-        if (er == null)
+        if (difference == null)
             return Strings.Lookup((-1857873107));
-        return er;
+        return difference;
     }
 
     /// <summary>

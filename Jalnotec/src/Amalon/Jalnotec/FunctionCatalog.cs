@@ -55,10 +55,10 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
+				Equation polynomial = Equation.Parse(s[0]);
 				string[,] result = new string[1, 2];
-				result[0, 0] = o1.Describe();
-				result[0, 1] = o1.ToString();
+				result[0, 0] = polynomial.Describe();
+				result[0, 1] = polynomial.ToString();
 				return result;
 			};
 			return Finish();
@@ -70,10 +70,10 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
+				Equation polynomial = Equation.Parse(s[0]);
 				// Only the first character of s[1] is passed on, and an empty s[1] throws
 				// IndexOutOfRangeException when the delegate runs.
-				return o1.FormatSolution(s[1][0]);
+				return polynomial.FormatSolution(s[1][0]);
 			};
 			return Finish();
 		}
@@ -84,8 +84,8 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
-				return o1.FormatRoots(s[1][0]);
+				Equation polynomial = Equation.Parse(s[0]);
+				return polynomial.FormatRoots(s[1][0]);
 			};
 			return Finish();
 		}
@@ -97,9 +97,9 @@ namespace Amalon.Jalnotec
 			spec.Rules[1] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
-				Equation o2 = Equation.Parse(s[1]);
-				return Equation.SolveSystem(s[2][0], s[3][0], o1, o2);
+				Equation firstEquation = Equation.Parse(s[0]);
+				Equation secondEquation = Equation.Parse(s[1]);
+				return Equation.SolveSystem(s[2][0], s[3][0], firstEquation, secondEquation);
 			};
 			return Finish();
 		}
@@ -112,21 +112,21 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
-				Expression g1;
-				Expression g2;
-				Expression g3;
-				Expression g4;
-				o1.SplitTerms(s[1][0], out g1, out g2, out g3, out g4);
+				Equation polynomial = Equation.Parse(s[0]);
+				Expression quadraticPart;
+				Expression linearPart;
+				Expression constantPart;
+				Expression delta;
+				polynomial.SplitTerms(s[1][0], out quadraticPart, out linearPart, out constantPart, out delta);
 				string[,] result = new string[4, 2];
-				result[0, 0] = g1.Describe();
-				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.Describe();
-				result[1, 1] = g2.ToString();
-				result[2, 0] = g3.Describe();
-				result[2, 1] = g3.ToString();
-				result[3, 0] = g4.Describe();
-				result[3, 1] = g4.ToString();
+				result[0, 0] = quadraticPart.Describe();
+				result[0, 1] = quadraticPart.ToString();
+				result[1, 0] = linearPart.Describe();
+				result[1, 1] = linearPart.ToString();
+				result[2, 0] = constantPart.Describe();
+				result[2, 1] = constantPart.ToString();
+				result[3, 0] = delta.Describe();
+				result[3, 1] = delta.ToString();
 				return result;
 			};
 			return Finish();
@@ -143,17 +143,17 @@ namespace Amalon.Jalnotec
 			{
 				// As with the other curve builders, only the first character of s[2] and s[3] is
 				// used, and an empty field throws IndexOutOfRangeException.
-				Curve c1 = Curve.Parse(s[0], s[2][0], s[3][0], 0);
-				// a1 and a2 are read before c1.Substitute(...) runs, so row 1 keeps the text from before
+				Curve graph = Curve.Parse(s[0], s[2][0], s[3][0], 0);
+				// shownBefore and textBefore are read before graph.Substitute(...) runs, so row 1 keeps the text from before
 				// that call while row 0 is read after it.
-				string a1 = c1.Describe();
-				string a2 = c1.ToString();
-				c1.Substitute(Expression.Parse(s[1]));
+				string shownBefore = graph.Describe();
+				string textBefore = graph.ToString();
+				graph.Substitute(Expression.Parse(s[1]));
 				string[,] result = new string[2, 2];
-				result[0, 0] = c1.Describe();
-				result[0, 1] = c1.ToString();
-				result[1, 0] = a1;
-				result[1, 1] = a2;
+				result[0, 0] = graph.Describe();
+				result[0, 1] = graph.ToString();
+				result[1, 0] = shownBefore;
+				result[1, 1] = textBefore;
 				return result;
 			};
 			return Finish();
@@ -165,18 +165,18 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Curve c1 = Curve.Parse(s[0], s[1][0], s[2][0], 1);
-				Curve c2 = c1.Copy();
-				Expression g1;
-				Expression g2;
-				c1.LineCoefficients(out g1, out g2);
+				Curve line = Curve.Parse(s[0], s[1][0], s[2][0], 1);
+				Curve original = line.Copy();
+				Expression slope;
+				Expression intercept;
+				line.LineCoefficients(out slope, out intercept);
 				string[,] result = new string[3, 2];
-				result[0, 0] = g1.Describe();
-				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.Describe();
-				result[1, 1] = g2.ToString();
-				result[2, 0] = c2.Describe();
-				result[2, 1] = c2.ToString();
+				result[0, 0] = slope.Describe();
+				result[0, 1] = slope.ToString();
+				result[1, 0] = intercept.Describe();
+				result[1, 1] = intercept.ToString();
+				result[2, 0] = original.Describe();
+				result[2, 1] = original.ToString();
 				return result;
 			};
 			return Finish();
@@ -188,27 +188,27 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Curve c1 = Curve.Parse(s[0], s[1][0], s[2][0], 2);
+				Curve parabola = Curve.Parse(s[0], s[1][0], s[2][0], 2);
 				// Same order as in CreateCurveSpec: the last row keeps the text read before
-				// c1.ParabolaCoefficients(out …).
-				string a1 = c1.Describe();
-				string a2 = c1.ToString();
-				Expression g1;
-				Expression g2;
-				Expression g3;
-				Expression g4;
-				c1.ParabolaCoefficients(out g1, out g2, out g3, out g4);
+				// parabola.ParabolaCoefficients(out …).
+				string shownBefore = parabola.Describe();
+				string textBefore = parabola.ToString();
+				Expression quadraticPart;
+				Expression linearPart;
+				Expression constantPart;
+				Expression delta;
+				parabola.ParabolaCoefficients(out quadraticPart, out linearPart, out constantPart, out delta);
 				string[,] result = new string[5, 2];
-				result[0, 0] = g1.Describe();
-				result[0, 1] = g1.ToString();
-				result[1, 0] = g2.Describe();
-				result[1, 1] = g2.ToString();
-				result[2, 0] = g3.Describe();
-				result[2, 1] = g3.ToString();
-				result[3, 0] = g4.Describe();
-				result[3, 1] = g4.ToString();
-				result[4, 0] = a1;
-				result[4, 1] = a2;
+				result[0, 0] = quadraticPart.Describe();
+				result[0, 1] = quadraticPart.ToString();
+				result[1, 0] = linearPart.Describe();
+				result[1, 1] = linearPart.ToString();
+				result[2, 0] = constantPart.Describe();
+				result[2, 1] = constantPart.ToString();
+				result[3, 0] = delta.Describe();
+				result[3, 1] = delta.ToString();
+				result[4, 0] = shownBefore;
+				result[4, 1] = textBefore;
 				return result;
 			};
 			return Finish();
@@ -223,14 +223,14 @@ namespace Amalon.Jalnotec
 			{
 				// Both curves are built from the same two characters, read once from s[2] and
 				// s[3].
-				char ch1 = s[2][0];
-				char ch2 = s[3][0];
-				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.Parse(s[1], ch1, ch2, 1);
-				Point j1 = Curve.Intersection(c1, c2);
+				char xLetter = s[2][0];
+				char yLetter = s[3][0];
+				Curve firstLine = Curve.Parse(s[0], xLetter, yLetter, 1);
+				Curve secondLine = Curve.Parse(s[1], xLetter, yLetter, 1);
+				Point meeting = Curve.Intersection(firstLine, secondLine);
 				string[,] result = new string[1, 2];
-				result[0, 0] = j1.Describe();
-				result[0, 1] = j1.ToString();
+				result[0, 0] = meeting.Describe();
+				result[0, 1] = meeting.ToString();
 				return result;
 			};
 			return Finish();
@@ -243,17 +243,17 @@ namespace Amalon.Jalnotec
 			spec.Rules[1] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				char ch1 = s[2][0];
-				char ch2 = s[3][0];
-				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.Parse(s[1], ch1, ch2, 2);
-				Point[] j1 = Curve.Intersections(c1, c2);
+				char xLetter = s[2][0];
+				char yLetter = s[3][0];
+				Curve line = Curve.Parse(s[0], xLetter, yLetter, 1);
+				Curve parabola = Curve.Parse(s[1], xLetter, yLetter, 2);
+				Point[] meetings = Curve.Intersections(line, parabola);
 				string[,] result = new string[2, 2];
-				// Both rows index j1 directly, so Curve.Intersections must return at least two points here.
-				result[0, 0] = j1[0].Describe();
-				result[0, 1] = j1[0].ToString();
-				result[1, 0] = j1[1].Describe();
-				result[1, 1] = j1[1].ToString();
+				// Both rows index meetings directly, so Curve.Intersections must return at least two points here.
+				result[0, 0] = meetings[0].Describe();
+				result[0, 1] = meetings[0].ToString();
+				result[1, 0] = meetings[1].Describe();
+				result[1, 1] = meetings[1].ToString();
 				return result;
 			};
 			return Finish();
@@ -266,16 +266,16 @@ namespace Amalon.Jalnotec
 			spec.Rules[1] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				char ch1 = s[2][0];
-				char ch2 = s[3][0];
-				Curve c1 = Curve.Parse(s[0], ch1, ch2, 1);
-				Curve c2 = Curve.Parse(s[1], ch1, ch2, 3);
-				Point[] j1 = Curve.Intersections(c1, c2);
+				char xLetter = s[2][0];
+				char yLetter = s[3][0];
+				Curve line = Curve.Parse(s[0], xLetter, yLetter, 1);
+				Curve hyperbola = Curve.Parse(s[1], xLetter, yLetter, 3);
+				Point[] meetings = Curve.Intersections(line, hyperbola);
 				string[,] result = new string[2, 2];
-				result[0, 0] = j1[0].Describe();
-				result[0, 1] = j1[0].ToString();
-				result[1, 0] = j1[1].Describe();
-				result[1, 1] = j1[1].ToString();
+				result[0, 0] = meetings[0].Describe();
+				result[0, 1] = meetings[0].ToString();
+				result[1, 0] = meetings[1].Describe();
+				result[1, 1] = meetings[1].ToString();
 				return result;
 			};
 			return Finish();
@@ -291,10 +291,10 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
+				Equation polynomial = Equation.Parse(s[0]);
 				string[,] result = new string[1, 2];
-				result[0, 0] = o1.Describe();
-				result[0, 1] = o1.ToString();
+				result[0, 0] = polynomial.Describe();
+				result[0, 1] = polynomial.ToString();
 				return result;
 			};
 			return Finish();
@@ -306,8 +306,8 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
-				return o1.FormatSolution(s[1][0]);
+				Equation polynomial = Equation.Parse(s[0]);
+				return polynomial.FormatSolution(s[1][0]);
 			};
 			return Finish();
 		}
@@ -318,8 +318,8 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Inequalities);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation o1 = Equation.Parse(s[0]);
-				return o1.FormatRoots(s[1][0]);
+				Equation polynomial = Equation.Parse(s[0]);
+				return polynomial.FormatRoots(s[1][0]);
 			};
 			return Finish();
 		}
@@ -390,21 +390,21 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
 			spec.Calculate = delegate(string[] s)
 			{
-				Expression f1 = Expression.Parse(s[0]);
+				Expression radius = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
 				// For radius 3, result1 = 3·π·2 = 6π.
-				Expression result1 = f1 * pi * 2L;
-				Expression result2 = f1.Pow(2L) * pi;
-				string rk1 = result1.Describe();
-				string rk2 = result2.Describe();
+				Expression result1 = radius * pi * 2L;
+				Expression result2 = radius.Pow(2L) * pi;
+				string shown1 = result1.Describe();
+				string shown2 = result2.Describe();
 				// Only the display column is rewritten, and column 1 keeps the unaltered
 				// ToString() text. The same replacement is made on both rows so they read alike.
-				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
-				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				shown1 = shown1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				shown2 = shown2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				string[,] rr = new string[2, 2];
-				rr[0, 0] = rk1;
+				rr[0, 0] = shown1;
 				rr[0, 1] = result1.ToString();
-				rr[1, 0] = rk2;
+				rr[1, 0] = shown2;
 				rr[1, 1] = result2.ToString();
 				return rr;
 			};
@@ -427,10 +427,10 @@ namespace Amalon.Jalnotec
 				Expression y = Expression.Parse(s[1]);
 				Expression z = Expression.Parse(s[2]);
 				z.DivideBy(2L);
-				Expression matrix = (x + y) * z;
+				Expression area = (x + y) * z;
 				string[,] rr = new string[1, 2];
-				rr[0, 0] = matrix.Describe();
-				rr[0, 1] = matrix.ToString();
+				rr[0, 0] = area.Describe();
+				rr[0, 1] = area.ToString();
 				return rr;
 			};
 			return Finish();
@@ -446,9 +446,9 @@ namespace Amalon.Jalnotec
 			spec.Rules[1] = new ValueInputRule(Operators.Points);
 			spec.Calculate = delegate(string[] s)
 			{
-				Point j1 = Point.Parse(s[0]);
-				Point j2 = Point.Parse(s[1]);
-				Expression result = Point.Distance(j1, j2);
+				Point point1 = Point.Parse(s[0]);
+				Point point2 = Point.Parse(s[1]);
+				Expression result = Point.Distance(point1, point2);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
@@ -469,32 +469,32 @@ namespace Amalon.Jalnotec
 			}
 			spec.Calculate = delegate(string[] s)
 			{
-				Point j1 = Point.Parse(s[0]);
-				Point j2 = Point.Parse(s[1]);
-				Point j3 = Point.Parse(s[2]);
+				Point point1 = Point.Parse(s[0]);
+				Point point2 = Point.Parse(s[1]);
+				Point point3 = Point.Parse(s[2]);
 				// These six products expand the 3×3 determinant whose rows are (X, Y, 1) for the
 				// three points, so swapping two points flips its sign. Points with (X, Y) of (0,
 				// 0), (4, 0) and (0, 3) give 12 before the MultiplyBy call.
-				Expression matrix = j1.X * j2.Y + j1.Y * j3.X + j2.X * j3.Y - j3.X * j2.Y - j1.X * j3.Y - j1.Y * j2.X;
-				matrix.MultiplyBy(new Fraction(1L, 2L));
-				string rk1;
-				string rk2;
-				if (matrix.IsConstant())
+				Expression area = point1.X * point2.Y + point1.Y * point3.X + point2.X * point3.Y - point3.X * point2.Y - point1.X * point3.Y - point1.Y * point2.X;
+				area.MultiplyBy(new Fraction(1L, 2L));
+				string shownText;
+				string plainText;
+				if (area.IsConstant())
 				{
-					if (matrix.Coefficient.Numerator < 0L) matrix.Negate();
-					rk1 = matrix.Describe();
-					rk2 = matrix.ToString();
+					if (area.Coefficient.Numerator < 0L) area.Negate();
+					shownText = area.Describe();
+					plainText = area.ToString();
 				}
 				else
 				{
-					rk1 = matrix.Describe();
-					rk2 = matrix.ToString();
-					rk1 = Strings.Lookup(-1857878088) + rk1 + Strings.Lookup(-1857878088);
-					rk2 = Strings.Lookup(-1857878088) + rk2 + Strings.Lookup(-1857878088);
+					shownText = area.Describe();
+					plainText = area.ToString();
+					shownText = Strings.Lookup(-1857878088) + shownText + Strings.Lookup(-1857878088);
+					plainText = Strings.Lookup(-1857878088) + plainText + Strings.Lookup(-1857878088);
 				}
 				string[,] r = new string[1, 2];
-				r[0, 0] = rk1;
-				r[0, 1] = rk2;
+				r[0, 0] = shownText;
+				r[0, 1] = plainText;
 				return r;
 			};
 			return Finish();
@@ -531,10 +531,10 @@ namespace Amalon.Jalnotec
 			spec.Calculate = delegate(string[] s)
 			{
 				Point p = Point.Parse(s[0]);
-				Curve c1 = Curve.Parse(s[1], s[2][0], s[3][0], 1);
+				Curve mirror = Curve.Parse(s[1], s[2][0], s[3][0], 1);
 				Expression k;
 				Expression b;
-				c1.LineCoefficients(out k, out b);
+				mirror.LineCoefficients(out k, out b);
 				// Both coordinates share the divisor k.Pow(2L) + 1. With k = 1, b = 0, k.Pow(2L)
 				// equal to 1 and p at (X, Y) = (2, 0), x = 2·2/2 − 2 = 0 and y = 2·2/2 − 0 = 2,
 				// which is p mirrored in y = x.
@@ -599,9 +599,9 @@ namespace Amalon.Jalnotec
 			{
 				// long.Parse throws FormatException for non-numeric text and OverflowException
 				// outside the long range, before MathUtil is reached.
-				long a1 = long.Parse(s[0]);
-				long a2 = long.Parse(s[1]);
-				long r = MathUtil.Lcm(a1, a2);
+				long firstNumber = long.Parse(s[0]);
+				long secondNumber = long.Parse(s[1]);
+				long r = MathUtil.Lcm(firstNumber, secondNumber);
 				return new string[] { r.ToString() };
 			};
 			return textSpec;
@@ -614,9 +614,9 @@ namespace Amalon.Jalnotec
 			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
 			textSpec.Calculate = delegate(string[] s)
 			{
-				long a1 = long.Parse(s[0]);
-				long a2 = long.Parse(s[1]);
-				long r = MathUtil.Gcd(a1, a2);
+				long firstNumber = long.Parse(s[0]);
+				long secondNumber = long.Parse(s[1]);
+				long r = MathUtil.Gcd(firstNumber, secondNumber);
 				return new string[] { r.ToString() };
 			};
 			return textSpec;
@@ -634,28 +634,28 @@ namespace Amalon.Jalnotec
 			}
 			textSpec.Calculate = delegate(string[] s)
 			{
-				int r1 = int.Parse(s[0]);
-				int r2 = int.Parse(s[1]);
-				int r3 = int.Parse(s[2]);
+				int firstTerm = int.Parse(s[0]);
+				int difference = int.Parse(s[1]);
+				int termCount = int.Parse(s[2]);
 				// A count of zero or less has no terms, so it is rejected before the loop runs.
-				if (r3 <= 0)
+				if (termCount <= 0)
 				{
 					throw new DomainException(Strings.Lookup(-1857878112));
 				}
 				int i;
-				int r4 = r1;
-				// Adds r2 exactly r3 − 1 times, so r4 ends as the r3-th term. The work grows
+				int lastTerm = firstTerm;
+				// Adds difference exactly termCount − 1 times, so lastTerm ends as the termCount-th term. The work grows
 				// linearly with the count.
-				for (i = 0; i < r3 - 1; i++)
+				for (i = 0; i < termCount - 1; i++)
 				{
-					r4 += r2;
+					lastTerm += difference;
 				}
-				// The loop above leaves r4 as the last term, r1 + (r3 − 1)·r2, so this is (first +
-				// last)·n / 2. With 1, 2 and 5 terms, r4 = 9 and r5 = (1 + 9)·5 / 2 = 25. The
+				// The loop above leaves lastTerm as the last term, firstTerm + (termCount − 1)·difference, so this is (first +
+				// last)·n / 2. With 1, 2 and 5 terms, lastTerm = 9 and sum = (1 + 9)·5 / 2 = 25. The
 				// product is always even because n(2·first + (n − 1)·diff) has an even factor
 				// whether n is odd or even, so the integer division drops nothing.
-				int r5 = (r1 + r4) * r3 / 2;
-				return new string[] { r5.ToString() };
+				int sum = (firstTerm + lastTerm) * termCount / 2;
+				return new string[] { sum.ToString() };
 			};
 			return textSpec;
 		}
@@ -671,10 +671,10 @@ namespace Amalon.Jalnotec
 			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
 			textSpec.Calculate = delegate(string[] s)
 			{
-				int a1 = int.Parse(s[0]);
-				int a2 = int.Parse(s[1]);
+				int dividend = int.Parse(s[0]);
+				int divisor = int.Parse(s[1]);
 				string head;
-				if (a2 < 0)
+				if (divisor < 0)
 				{
 					head = "负";
 				}
@@ -684,26 +684,26 @@ namespace Amalon.Jalnotec
 				}
 				// After this line the divisor's sign is carried only by head. Math.Abs throws
 				// OverflowException for int.MinValue.
-				a2 = Math.Abs(a2);
-				string rk;
-				int fen;
+				divisor = Math.Abs(divisor);
+				string answer;
+				int remainder;
 				// Math.DivRem truncates toward zero, and the remainder takes the dividend's sign.
 				// 7 and −2 give head "负" and "3……1", while −7 and 2 give "-3……-1". A divisor of 0
 				// throws DivideByZeroException.
-				int yu = Math.DivRem(a1, a2, out fen);
-				if (fen != 0)
+				int quotient = Math.DivRem(dividend, divisor, out remainder);
+				if (remainder != 0)
 				{
-					rk = yu.ToString() + "……" + fen.ToString();
+					answer = quotient.ToString() + "……" + remainder.ToString();
 				}
 				else
 				{
-					rk = yu.ToString();
+					answer = quotient.ToString();
 				}
 				if (head != null)
 				{
-					rk = head + rk;
+					answer = head + answer;
 				}
-				return new string[] { rk };
+				return new string[] { answer };
 			};
 			return textSpec;
 		}
@@ -742,10 +742,10 @@ namespace Amalon.Jalnotec
 				// Same textual substitution as in CreateReplaceSpec, but the result is parsed as
 				// an Equation.
 				string expression = s[0].Replace(s[2], Strings.Lookup(-1857876315) + s[1] + Strings.Lookup(-1857876307));
-				Equation od = Equation.Parse(expression);
+				Equation polynomial = Equation.Parse(expression);
 				string[,] r = new string[1, 2];
-				r[0, 0] = od.Describe();
-				r[0, 1] = od.ToString();
+				r[0, 0] = polynomial.Describe();
+				r[0, 1] = polynomial.ToString();
 				return r;
 			};
 			return Finish();
@@ -764,10 +764,10 @@ namespace Amalon.Jalnotec
 				Expression y = Expression.Parse(s[1]);
 				Expression z = Expression.Parse(s[2]);
 				// For plain numbers 1, 2 and 3 this is (2 + 3 + 6)·2 = 22.
-				Expression matrix = (x * y + x * z + y * z) * 2L;
+				Expression surface = (x * y + x * z + y * z) * 2L;
 				string[,] rr = new string[1, 2];
-				rr[0, 0] = matrix.Describe();
-				rr[0, 1] = matrix.ToString();
+				rr[0, 0] = surface.Describe();
+				rr[0, 1] = surface.ToString();
 				return rr;
 			};
 			return Finish();
@@ -779,18 +779,18 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Expressions);
 			spec.Calculate = delegate(string[] s)
 			{
-				Expression f1 = Expression.Parse(s[0]);
+				Expression radius = Expression.Parse(s[0]);
 				Expression pi = new Expression('π');
-				Expression result1 = f1.Pow(2L) * pi * 4L;
-				Expression result2 = f1.Pow(3L) * pi * 4L / 3L;
-				string rk1 = result1.Describe();
-				string rk2 = result2.Describe();
-				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
-				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				Expression result1 = radius.Pow(2L) * pi * 4L;
+				Expression result2 = radius.Pow(3L) * pi * 4L / 3L;
+				string shown1 = result1.Describe();
+				string shown2 = result2.Describe();
+				shown1 = shown1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				shown2 = shown2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				string[,] rr = new string[2, 2];
-				rr[0, 0] = rk1;
+				rr[0, 0] = shown1;
 				rr[0, 1] = result1.ToString();
-				rr[1, 0] = rk2;
+				rr[1, 0] = shown2;
 				rr[1, 1] = result2.ToString();
 				return rr;
 			};
@@ -804,21 +804,21 @@ namespace Amalon.Jalnotec
 			spec.Rules[1] = new ValueInputRule(Operators.Expressions);
 			spec.Calculate = delegate(string[] s)
 			{
-				Expression f1 = Expression.Parse(s[0]);
-				Expression f2 = Expression.Parse(s[1]);
+				Expression radius = Expression.Parse(s[0]);
+				Expression height = Expression.Parse(s[1]);
 				Expression pi = new Expression('π');
-				Expression result1 = f1 * pi * 2L;
-				Expression result2 = f1.Pow(2L) * pi;
-				Expression result3 = result1 * f2 + result2 * 2L;
-				Expression result4 = result2 * f2;
-				string rk1 = result3.Describe();
-				string rk2 = result4.Describe();
-				rk1 = rk1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
-				rk2 = rk2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				Expression result1 = radius * pi * 2L;
+				Expression result2 = radius.Pow(2L) * pi;
+				Expression result3 = result1 * height + result2 * 2L;
+				Expression result4 = result2 * height;
+				string shown1 = result3.Describe();
+				string shown2 = result4.Describe();
+				shown1 = shown1.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
+				shown2 = shown2.Replace(Strings.Lookup(-1857878132), Strings.Lookup(-1857878091));
 				string[,] rr = new string[2, 2];
-				rr[0, 0] = rk1;
+				rr[0, 0] = shown1;
 				rr[0, 1] = result3.ToString();
-				rr[1, 0] = rk2;
+				rr[1, 0] = shown2;
 				rr[1, 1] = result4.ToString();
 				return rr;
 			};
@@ -835,11 +835,11 @@ namespace Amalon.Jalnotec
 			spec.Rules[0] = new ValueInputRule(Operators.Equations);
 			spec.Calculate = delegate(string[] s)
 			{
-				Equation od = Equation.Parse(s[0]);
-				od.Operand.Expand();
+				Equation polynomial = Equation.Parse(s[0]);
+				polynomial.Operand.Expand();
 				string[,] r = new string[1, 2];
-				r[0, 0] = od.Describe();
-				r[0, 1] = od.ToString();
+				r[0, 0] = polynomial.Describe();
+				r[0, 1] = polynomial.ToString();
 				return r;
 			};
 			return Finish();
@@ -847,25 +847,25 @@ namespace Amalon.Jalnotec
 		#endregion
 
 
-		public static FunctionSpec CreateFromSourceSpec(Exenasin.InputSource xe)
+		public static FunctionSpec CreateFromSourceSpec(Exenasin.InputSource source)
 		{
 			// This builder also writes the shared spec field, but it sets SwitchDecimals itself and returns
 			// spec without Finish.
-			spec = new FunctionSpec(xe.LetterCount, xe.TypedText, xe.LetterTitles, xe.ResultTitle);
-			for (int e = 0; e < xe.LetterCount; e++)
+			spec = new FunctionSpec(source.LetterCount, source.TypedText, source.LetterTitles, source.ResultTitle);
+			for (int e = 0; e < source.LetterCount; e++)
 			{
 				spec.Rules[e] = new ValueInputRule(Operators.Expressions);
 			}
 			spec.Calculate = delegate(string[] s)
 			{
-				// Only the first xe.LetterCount strings are parsed, one per input rule set above. With
-				// xe.LetterCount of 0 the delegate passes an empty array to xe.Evaluate.
-				Expression[] gs = new Expression[xe.LetterCount];
-				for (int i = 0; i < gs.Length; i++)
+				// Only the first source.LetterCount strings are parsed, one per input rule set above. With
+				// source.LetterCount of 0 the delegate passes an empty array to source.Evaluate.
+				Expression[] letterValues = new Expression[source.LetterCount];
+				for (int i = 0; i < letterValues.Length; i++)
 				{
-					gs[i] = Expression.Parse(s[i]);
+					letterValues[i] = Expression.Parse(s[i]);
 				}
-				Expression result = xe.Evaluate(gs);
+				Expression result = source.Evaluate(letterValues);
 				string[,] r = new string[1, 2];
 				r[0, 0] = result.Describe();
 				r[0, 1] = result.ToString();
