@@ -1066,8 +1066,7 @@ internal sealed class Equation
     /// </summary>
     private Equation Copy()
     {
-        Expression operand = Operand.Copy();
-        return new Equation() { Operand = operand };
+        return new Equation() { Operand = Operand.Copy() };
     }
     internal void Substitute(char variable, Expression value)
     {
@@ -1376,8 +1375,7 @@ internal static class Strings
                 {
                     sharedKey = reader.ReadBytes(i);
                 }
-                Assembly tmpAssem = startAssembly;
-                AssemblyName name = tmpAssem.GetName();
+                AssemblyName name = startAssembly.GetName();
                 // An unsigned assembly gives an empty token, which is stored as null.
                 token = name.GetPublicKeyToken();
                 if ((token != null) && (token.Length == 0))

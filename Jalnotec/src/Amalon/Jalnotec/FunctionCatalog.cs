@@ -558,8 +558,7 @@ namespace Amalon.Jalnotec
 			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
 			textSpec.Calculate = delegate(string[] s)
 			{
-				string r = MathUtil.Intersect(s[0], s[1]);
-				return new string[] { r };
+				return new string[] { MathUtil.Intersect(s[0], s[1]) };
 			};
 			return textSpec;
 		}
@@ -571,8 +570,7 @@ namespace Amalon.Jalnotec
 			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
 			textSpec.Calculate = delegate(string[] s)
 			{
-				string r = MathUtil.Union(s[0], s[1]);
-				return new string[] { r };
+				return new string[] { MathUtil.Union(s[0], s[1]) };
 			};
 			return textSpec;
 		}
@@ -584,8 +582,7 @@ namespace Amalon.Jalnotec
 			textSpec.Rules[1] = new TextInputRule(Operators.Expressions);
 			textSpec.Calculate = delegate(string[] s)
 			{
-				string r = MathUtil.Subtract(s[0], s[1]);
-				return new string[] { r };
+				return new string[] { MathUtil.Subtract(s[0], s[1]) };
 			};
 			return textSpec;
 		}
@@ -601,8 +598,7 @@ namespace Amalon.Jalnotec
 				// outside the long range, before MathUtil is reached.
 				long firstNumber = long.Parse(s[0]);
 				long secondNumber = long.Parse(s[1]);
-				long r = MathUtil.Lcm(firstNumber, secondNumber);
-				return new string[] { r.ToString() };
+				return new string[] { MathUtil.Lcm(firstNumber, secondNumber).ToString() };
 			};
 			return textSpec;
 		}
@@ -616,8 +612,7 @@ namespace Amalon.Jalnotec
 			{
 				long firstNumber = long.Parse(s[0]);
 				long secondNumber = long.Parse(s[1]);
-				long r = MathUtil.Gcd(firstNumber, secondNumber);
-				return new string[] { r.ToString() };
+				return new string[] { MathUtil.Gcd(firstNumber, secondNumber).ToString() };
 			};
 			return textSpec;
 		}
@@ -665,8 +660,7 @@ namespace Amalon.Jalnotec
 		public static FunctionBase CreateCustomTextSpec()
 		{
 			string[] titles = { Strings.Lookup(-1857877749), "除数", Strings.Lookup(-1857877702) };
-			var wie = Strings.Lookup(-1857877719);
-			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, wie, titles);
+			TextFunctionSpec textSpec = new TextFunctionSpec(2, 1, Strings.Lookup(-1857877719), titles);
 			textSpec.Rules[0] = new TextInputRule(Operators.Equations);
 			textSpec.Rules[1] = new TextInputRule(Operators.Equations);
 			textSpec.Calculate = delegate(string[] s)
@@ -900,8 +894,7 @@ namespace Amalon.Jalnotec
 			// takes its square root, 6.
 			Expression s = (s1 + s2 + s3) / 2L;
 			Expression result = s * (s - s1) * (s - s2) * (s - s3);
-			result = result.Root(2L);
-			return result;
+			return result.Root(2L);
 		}
 	}
 }
