@@ -32,9 +32,9 @@ namespace DortaRen
     /// </summary>
     public ImageButton()
     {
-      hoverImage = h.al();
-      normalImage = h.ap();
-      pressedImage = h.an();
+      hoverImage = ButtonImages.HoverThemeHover();
+      normalImage = ButtonImages.HoverThemeNormal();
+      pressedImage = ButtonImages.HoverThemePressed();
       Size = normalImage.Size;
       Invalidate();
     }
@@ -119,16 +119,16 @@ namespace DortaRen
         switch (value)
         {
           case ButtonState.Hover:
-            hoverImage = h.al();
-            normalImage = h.ap();
-            pressedImage = h.an();
+            hoverImage = ButtonImages.HoverThemeHover();
+            normalImage = ButtonImages.HoverThemeNormal();
+            pressedImage = ButtonImages.HoverThemePressed();
             Size = normalImage.Size;
             Invalidate();
             break;
           case ButtonState.Normal:
-            hoverImage = h.am();
-            normalImage = h.aq();
-            pressedImage = h.ao();
+            hoverImage = ButtonImages.NormalThemeHover();
+            normalImage = ButtonImages.NormalThemeNormal();
+            pressedImage = ButtonImages.NormalThemePressed();
             Size = normalImage.Size;
             Invalidate();
             break;
