@@ -144,29 +144,29 @@ namespace DortaRen
       }
     }
 
-    private void OnFormLoad(object a , System.EventArgs b)      // Load Event
+    private void OnFormLoad(object sender , System.EventArgs e)      // Load Event
     {
       // Reapplied on Load so the banner stays 100 pixels high with the label at (12,26).
       TitlePanel.Height = 100;
       titleLabel.Location = new Point(12,26);
     }
-    private void OnTitleMouseDown(object a , MouseEventArgs b)
+    private void OnTitleMouseDown(object sender , MouseEventArgs e)
     {
      // Offsets are in panel coordinates, and the panel moves with the form. Pressed at (50,20)
      // with the pointer now at (60,25), the form moves 10 right and 5 down.
-     dragX = b.X;
-     dragY = b.Y;
+     dragX = e.X;
+     dragY = e.Y;
      dragging = true;
     }
-    private void OnTitleMouseMove(object a , MouseEventArgs b)
+    private void OnTitleMouseMove(object sender , MouseEventArgs e)
     {
       if (dragging == true)
       {
-       this.Left = this.Left + b.X - dragX;
-       this.Top = this.Top + b.Y - dragY;
+       this.Left = this.Left + e.X - dragX;
+       this.Top = this.Top + e.Y - dragY;
       }
     }
-    private void OnTitleMouseUp(object a , MouseEventArgs b)
+    private void OnTitleMouseUp(object sender , MouseEventArgs e)
     {
       dragging = false;
     }
