@@ -43,9 +43,8 @@ namespace DortaRen
       InitializeComponent();
 
       Random rd = new Random();
-      // The upper bound is exclusive, so 0 to 10 indexes the eleven names; keep it equal to the
-      // array length.
-      int num = rd.Next(0,11);
+      // The upper bound is exclusive, so every index of the names can be drawn.
+      int num = rd.Next(0,colorNames.Length);
       BackColor =
         Color.FromName(colorNames[num]);
       titleLabel.BackColor =
