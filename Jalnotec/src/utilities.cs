@@ -442,12 +442,12 @@ internal sealed class Equation
 
         // What is left in expression.NumeratorTerms is the constant part. It reuses that list rather than
         // copying it.
-        int cntA = expression.NumeratorTerms.Count;
-        if (cntA == 0)
+        int constantCount = expression.NumeratorTerms.Count;
+        if (constantCount == 0)
         {
             constant = new Expression(0L);
         }
-        else if (cntA == 1)
+        else if (constantCount == 1)
         {
             constant = expression.NumeratorTerms[0];
         }
@@ -459,12 +459,12 @@ internal sealed class Equation
             constant.DenominatorTerms.Add(new Expression(1L));
         }
 
-        int cntx = quadraticTerms.Count;
-        if (cntx == 0)
+        int quadraticCount = quadraticTerms.Count;
+        if (quadraticCount == 0)
         {
             quadratic = new Expression(0L);
         }
-        else if (cntx == 1)
+        else if (quadraticCount == 1)
         {
             quadratic = quadraticTerms[0];
         }
@@ -476,12 +476,12 @@ internal sealed class Equation
             quadratic.DenominatorTerms.Add(new Expression(1L));
         }
 
-        int cntac = linearTerms.Count;
-        if (cntac == 0)
+        int linearCount = linearTerms.Count;
+        if (linearCount == 0)
         {
             linear = new Expression(0L);
         }
-        else if (cntac == 1)
+        else if (linearCount == 1)
         {
             linear = linearTerms[0];
         }
@@ -609,12 +609,12 @@ internal sealed class Equation
             }
         }
 
-        int cntA = expression.NumeratorTerms.Count;
-        if (cntA == 0)
+        int restCount = expression.NumeratorTerms.Count;
+        if (restCount == 0)
         {
             rest = new Expression(0L);
         }
-        else if (cntA == 1)
+        else if (restCount == 1)
         {
             rest = expression.NumeratorTerms[0];
         }
@@ -626,12 +626,12 @@ internal sealed class Equation
             rest.DenominatorTerms.Add(new Expression(1L));
         }
 
-        int cntx = matchedTerms.Count;
-        if (cntx == 0)
+        int matchedCount = matchedTerms.Count;
+        if (matchedCount == 0)
         {
             coefficient = new Expression(0L);
         }
-        else if (cntx == 1)
+        else if (matchedCount == 1)
         {
             coefficient = matchedTerms[0];
         }
@@ -1188,28 +1188,28 @@ internal static class MathUtil
     /// </summary>
     internal static string Intersect(string first, string second)
     {
-        string[] arrA = first.Split(','), arrS = second.Split(',');
+        string[] firstItems = first.Split(','), secondItems = second.Split(',');
         int i = 0, j = 0;
 
         // A single-element array is already sorted, and Distinct needs at least one element.
-        if (arrA.Length > 1)
+        if (firstItems.Length > 1)
         {
-            Array.Sort(arrA);
-            arrA = Distinct(arrA);
+            Array.Sort(firstItems);
+            firstItems = Distinct(firstItems);
         }
 
-        if (arrS.Length > 1)
+        if (secondItems.Length > 1)
         {
-            Array.Sort(arrS);
-            arrS = Distinct(arrS);
+            Array.Sort(secondItems);
+            secondItems = Distinct(secondItems);
         }
 
-        int c, lenA = arrA.Length;
-        int lenS = arrS.Length;
+        int c, firstCount = firstItems.Length;
+        int secondCount = secondItems.Length;
         string common = null;
-        while (i < lenA && j < lenS)
+        while (i < firstCount && j < secondCount)
         {
-            c = String.Compare(arrA[i], arrS[j]);
+            c = String.Compare(firstItems[i], secondItems[j]);
             if (c < 0)
             {
                 i++;
@@ -1221,9 +1221,9 @@ internal static class MathUtil
                 continue;
             }
             if (common != null)
-                common += Strings.Lookup((-1857879964)) + arrA[i];
+                common += Strings.Lookup((-1857879964)) + firstItems[i];
             else
-                common = arrA[i];
+                common = firstItems[i];
             i++;
             j++;
         }
@@ -1238,33 +1238,33 @@ internal static class MathUtil
     /// </summary>
     internal static string Subtract(string first, string second)
     {
-        string[] arrA = first.Split(','), arrS = second.Split(',');
+        string[] firstItems = first.Split(','), secondItems = second.Split(',');
         int i = 0, j;
         int k = 0;
 
-        if (arrA.Length > 1)
+        if (firstItems.Length > 1)
         {
-            Array.Sort(arrA);
-            arrA = Distinct(arrA);
+            Array.Sort(firstItems);
+            firstItems = Distinct(firstItems);
         }
-        if (arrS.Length > 1)
+        if (secondItems.Length > 1)
         {
-            Array.Sort(arrS);
-            arrS = Distinct(arrS);
+            Array.Sort(secondItems);
+            secondItems = Distinct(secondItems);
         }
 
-        int lenA = arrA.Length, lenS = arrS.Length;
+        int firstCount = firstItems.Length, secondCount = secondItems.Length;
         string difference = null;
         string exception = Strings.Lookup((-1857873072));
 
         // After removing duplicates, second cannot be a subset if it has more items.
-        if (lenS > lenA)
+        if (secondCount > firstCount)
             throw new DomainException(Strings.Lookup((-1857873039)));
-        while (i < lenS)
+        while (i < secondCount)
         {
-            if (k >= lenA)
+            if (k >= firstCount)
                 throw new DomainException(exception);
-            j = String.Compare(arrS[i], arrA[k]);
+            j = String.Compare(secondItems[i], firstItems[k]);
             // The current item of second sorts before the current item of first, so it is absent
             // from first.
             if (j < 0)
@@ -1272,9 +1272,9 @@ internal static class MathUtil
             else if (j > 0)
             {
                 if (difference != null)
-                    difference += Strings.Lookup((-1857879964)) + arrA[k];
+                    difference += Strings.Lookup((-1857879964)) + firstItems[k];
                 else
-                    difference += arrA[k];
+                    difference += firstItems[k];
                 k++;
             }
             else
@@ -1284,12 +1284,12 @@ internal static class MathUtil
             }
         }
         // Items of first after second's last match are kept.
-        while (k < lenA)
+        while (k < firstCount)
         {
             if (difference != null)
-                difference += Strings.Lookup((-1857879964)) + arrA[k];
+                difference += Strings.Lookup((-1857879964)) + firstItems[k];
             else
-                difference += arrA[k];
+                difference += firstItems[k];
             k++;
         }
         if (difference == null)

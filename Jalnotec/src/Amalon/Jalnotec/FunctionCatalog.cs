@@ -361,19 +361,19 @@ namespace Amalon.Jalnotec
 				Expression s2 = Expression.Parse(s[1]);
 				Expression s3 = Expression.Parse(s[2]);
 				Expression result = HeronArea(s1, s2, s3);
-				// MultiplyBy(2L) is applied to result before ga and gb are taken from it with Copy(), and
+				// MultiplyBy(2L) is applied to result before height1 and height2 are taken from it with Copy(), and
 				// DivideBy(s3) comes only after both of those calls.
 				result.MultiplyBy(2L);
-				Expression ga = result.Copy();
-				ga.DivideBy(s1);
-				Expression gb = result.Copy();
-				gb.DivideBy(s2);
+				Expression height1 = result.Copy();
+				height1.DivideBy(s1);
+				Expression height2 = result.Copy();
+				height2.DivideBy(s2);
 				result.DivideBy(s3);
 				string[,] r = new string[3, 2];
-				r[0, 0] = ga.Describe();
-				r[0, 1] = ga.ToString();
-				r[1, 0] = gb.Describe();
-				r[1, 1] = gb.ToString();
+				r[0, 0] = height1.Describe();
+				r[0, 1] = height1.ToString();
+				r[1, 0] = height2.Describe();
+				r[1, 1] = height2.ToString();
 				r[2, 0] = result.Describe();
 				r[2, 1] = result.ToString();
 				return r;
